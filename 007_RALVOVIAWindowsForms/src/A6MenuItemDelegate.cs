@@ -1,0 +1,7 @@
+namespace RALVOVIA.Windows.Forms
+{
+    /// <summary>
+    /// Parameterless action that a menu item runs when clicked.
+    /// </summary>
+    public delegate void A6MenuItemDelegate();
+}
