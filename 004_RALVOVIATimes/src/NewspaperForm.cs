@@ -10,7 +10,6 @@ using System.Text;
 using RALVOVIA.CoreLib;
 using RALVOVIA.Databases;
 using System.IO;
-using RALVOVIA.Content;
 
 namespace RALVOVIA.Times
 {

@@ -42,7 +42,11 @@ namespace RALVOVIA.Times
                 return;
             }
 
-            Application.Run(new NewspaperForm());
+            // NewspaperForm closes itself in its constructor when the licence or beta dialog is left;
+            // a closed form can't be run.
+            NewspaperForm form = new NewspaperForm();
+            if (!form.IsDisposed)
+                Application.Run(form);
         }
     }
 }

@@ -571,5 +571,320 @@ namespace RALVOVIA.Times {
                 return ResourceManager.GetString("YourNewspaper", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This license has been abused and can no longer be activated..
+        /// </summary>
+        internal static string ActivationAbusedLicense {
+            get {
+                return ResourceManager.GetString("ActivationAbusedLicense", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Evaluation period: {0} day(s) left..
+        /// </summary>
+        internal static string ActivationDaysLeft {
+            get {
+                return ResourceManager.GetString("ActivationDaysLeft", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Your evaluation period has expired..
+        /// </summary>
+        internal static string ActivationEvalExpired {
+            get {
+                return ResourceManager.GetString("ActivationEvalExpired", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The activation failed..
+        /// </summary>
+        internal static string ActivationFailure {
+            get {
+                return ResourceManager.GetString("ActivationFailure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Product Activation.
+        /// </summary>
+        internal static string ActivationMsgTitle {
+            get {
+                return ResourceManager.GetString("ActivationMsgTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to This license has been retired..
+        /// </summary>
+        internal static string ActivationRetiredLicense {
+            get {
+                return ResourceManager.GetString("ActivationRetiredLicense", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Times is now activated. Thank you..
+        /// </summary>
+        internal static string ActivationSuccess {
+            get {
+                return ResourceManager.GetString("ActivationSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Delete this bookmark?.
+        /// </summary>
+        internal static string BookmarkDelete {
+            get {
+                return ResourceManager.GetString("BookmarkDelete", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Bookmark.
+        /// </summary>
+        internal static string BookmarkNews {
+            get {
+                return ResourceManager.GetString("BookmarkNews", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unbookmark.
+        /// </summary>
+        internal static string BookmarkRemoveNews {
+            get {
+                return ResourceManager.GetString("BookmarkRemoveNews", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Delete all bookmarks?.
+        /// </summary>
+        internal static string BookmarksDelete {
+            get {
+                return ResourceManager.GetString("BookmarksDelete", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Bookmarks.
+        /// </summary>
+        internal static string BookmarksTitle {
+            get {
+                return ResourceManager.GetString("BookmarksTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel Download.
+        /// </summary>
+        internal static string CancelDownload {
+            get {
+                return ResourceManager.GetString("CancelDownload", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Pre-configured sources can&apos;t be moved..
+        /// </summary>
+        internal static string CannotMovePreconfigured {
+            get {
+                return ResourceManager.GetString("CannotMovePreconfigured", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The license could not be verified: no network connection and no local copy..
+        /// </summary>
+        internal static string CannotVerifyLicense {
+            get {
+                return ResourceManager.GetString("CannotVerifyLicense", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Delete Media.
+        /// </summary>
+        internal static string DelEnclosureTitle {
+            get {
+                return ResourceManager.GetString("DelEnclosureTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Download.
+        /// </summary>
+        internal static string Download {
+            get {
+                return ResourceManager.GetString("Download", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Evaluate.
+        /// </summary>
+        internal static string Evaluate {
+            get {
+                return ResourceManager.GetString("Evaluate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Exit.
+        /// </summary>
+        internal static string Exit {
+            get {
+                return ResourceManager.GetString("Exit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Exporting your newspaper settings and news sources..
+        /// </summary>
+        internal static string ExportMessage {
+            get {
+                return ResourceManager.GetString("ExportMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Export.
+        /// </summary>
+        internal static string ExportTitle {
+            get {
+                return ResourceManager.GetString("ExportTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Importing your newspaper settings and news sources..
+        /// </summary>
+        internal static string ImportMessage {
+            get {
+                return ResourceManager.GetString("ImportMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Import.
+        /// </summary>
+        internal static string ImportTitle {
+            get {
+                return ResourceManager.GetString("ImportTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The proxy port must be a number..
+        /// </summary>
+        internal static string InvalidPortMsgText {
+            get {
+                return ResourceManager.GetString("InvalidPortMsgText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid Port.
+        /// </summary>
+        internal static string InvalidPortMsgTitle {
+            get {
+                return ResourceManager.GetString("InvalidPortMsgTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to I thought you would like this news: {0}.
+        /// </summary>
+        internal static string MailDefaultContent {
+            get {
+                return ResourceManager.GetString("MailDefaultContent", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to More Info.
+        /// </summary>
+        internal static string MoreInfo {
+            get {
+                return ResourceManager.GetString("MoreInfo", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Background refresh downloads the news of your selected sources at regular intervals while Times runs..
+        /// </summary>
+        internal static string MoreInfoBckRefresh {
+            get {
+                return ResourceManager.GetString("MoreInfoBckRefresh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to My Device.
+        /// </summary>
+        internal static string MyDevice {
+            get {
+                return ResourceManager.GetString("MyDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter a numeric value..
+        /// </summary>
+        internal static string NumericValueWanted {
+            get {
+                return ResourceManager.GetString("NumericValueWanted", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to 1.
+        /// </summary>
+        internal static string ProductId {
+            get {
+                return ResourceManager.GetString("ProductId", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The refresh interval must be at least 1 minute..
+        /// </summary>
+        internal static string RefreshIntervalInvalid {
+            get {
+                return ResourceManager.GetString("RefreshIntervalInvalid", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to A serious problem occurred with the newspaper&apos;s database. Times will close now..
+        /// </summary>
+        internal static string SeriousProblemOccuredText {
+            get {
+                return ResourceManager.GetString("SeriousProblemOccuredText", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Serious Problem.
+        /// </summary>
+        internal static string SeriousProblemOccuredTitle {
+            get {
+                return ResourceManager.GetString("SeriousProblemOccuredTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Are you sure you want to delete this media file?.
+        /// </summary>
+        internal static string WantToDelEnc {
+            get {
+                return ResourceManager.GetString("WantToDelEnc", resourceCulture);
+            }
+        }
     }
 }
