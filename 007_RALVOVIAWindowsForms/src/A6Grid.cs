@@ -383,7 +383,7 @@ namespace RALVOVIA.Windows.Forms {
                     Invalidate(PageDownRectangle);
                     Update();
                 }
-                while (Control.MouseButtons == MouseButtons.Left);
+                while (LeftButtonStillDown());
 
                 clickUp = clickDown = false;
                 Invalidate(PageUpRectangle);
@@ -420,6 +420,20 @@ namespace RALVOVIA.Windows.Forms {
             }
             EditCell(SelLine, SelColumn);
             OnClickLine();
+        }
+
+        /// <summary>
+        /// Mono updates Control.MouseButtons only while it handles messages: they are handled for
+        /// up to a repeat delay, so a tap pages once and a held press keeps paging.
+        /// </summary>
+        private static bool LeftButtonStillDown() {
+            int end = Environment.TickCount + 250;
+            do {
+                Application.DoEvents();
+                if (Control.MouseButtons != MouseButtons.Left) return false;
+                System.Threading.Thread.Sleep(10);
+            } while (Environment.TickCount - end < 0);
+            return true;
         }
 
         /// <summary>

@@ -125,10 +125,10 @@ namespace RALVOVIA.Windows.Forms
 			mColoredImage = new Bitmap(mOriginalImage);
 			Rectangle r = new Rectangle(0, 0, mColoredImage.Width, mColoredImage.Height);
 			BitmapData data =
-				mColoredImage.LockBits(r, ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
-			// Two bytes per pixel in RGB565; rows are addressed via Stride because it may include
-			// padding.
-			short[] picture = new short[mColoredImage.Height * data.Stride / 2];
+				mColoredImage.LockBits(r, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			// Four bytes per pixel (libgdiplus cannot lock as RGB565); each pixel is read as RGB565
+			// channels below. Rows are addressed via Stride because it may include padding.
+			int[] picture = new int[mColoredImage.Height * data.Stride / 4];
 			Marshal.Copy(data.Scan0, picture, 0, picture.Length);
 
 			mSysColorUsed = SystemColors.ActiveCaption.ToArgb();
@@ -137,10 +137,10 @@ namespace RALVOVIA.Windows.Forms
 			ushort Bbase = (ushort)(SystemColors.ActiveCaption.B >> 3);
 			for (int y = 0; y < mColoredImage.Height; y++) {
 				for (int x = 0; x < mColoredImage.Width; x++) {
-					ushort pix = (ushort)picture[y * data.Stride / 2 + x];
-					ushort R = (ushort)(pix >> 11);
-					ushort G = (ushort)(pix >> 5 & 63);
-					ushort B = (ushort)(pix & 31);
+					int pix = picture[y * data.Stride / 4 + x];
+					ushort R = (ushort)(pix >> 19 & 31);
+					ushort G = (ushort)(pix >> 10 & 63);
+					ushort B = (ushort)(pix >> 3 & 31);
 					// Pure green in 565 (R 0, G 63, B 0) is left untouched so the green colour key
 					// still makes it transparent.
 					if (R == 0 && G == 63 && B == 0) {
@@ -152,7 +152,7 @@ namespace RALVOVIA.Windows.Forms
 						R = (ushort)(Rbase + R * (32 - Rbase) / 32);
 						G = (ushort)(Gbase + G * (64 - Gbase) / 64);
 						B = (ushort)(Bbase + B * (32 - Bbase) / 32);
-						picture[y * data.Stride / 2 + x] = (short)((R << 11) | (G << 5) | B);
+						picture[y * data.Stride / 4 + x] = (int)(pix & 0xFF000000) | (R << 19 | R >> 2 << 16) | (G << 10 | G >> 4 << 8) | (B << 3 | B >> 2);
 					}
 				}
 			}

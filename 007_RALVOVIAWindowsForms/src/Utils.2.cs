@@ -18,6 +18,9 @@ namespace RALVOVIA.Windows.Forms
 		MiddleLeft,
 		MiddleCenter,
 		MiddleRight,
+		// Horizontal-only names, vertically centred like DrawString's StringAlignment overload.
+		Left = MiddleLeft,
+		Center = MiddleCenter,
 	}
 
 	internal enum GradientFillMode
