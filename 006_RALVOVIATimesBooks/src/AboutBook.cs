@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Reflection;
 using RALVOVIA.Books;
 
-namespace RALVOVIA.Times
+namespace RALVOVIA.Times.Books
 	{
 	public class AboutBook : NewspaperBook
 		{
@@ -15,13 +15,13 @@ namespace RALVOVIA.Times
 
 		protected override Bitmap CreateHeaderImage()
 			{
-			// Header images are looked up by code; "abouSM" is the small variant.
-			return HeaderImages.GetLinguisticHeader( "abou" );
+			// "ImgAbouSM" is the small variant.
+			return Resources.ImgAbou;
 			}
 
 		protected override Bitmap CreateSmallHeaderImage()
 			{
-			return HeaderImages.GetLinguisticHeader( "abouSM" );
+			return Resources.ImgAbouSM;
 			}
 		
 		protected override void Build()

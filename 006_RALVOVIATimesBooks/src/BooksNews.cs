@@ -547,7 +547,7 @@ namespace RALVOVIA.Times.Books
 
                 }
 
-                if (this.Enclosure.OnlineStatus == DownloadedState.InternalStorage)
+                if (this.Enclosure.OnlineStatus == DownloadedState.Downloaded)
                 {
                     using (Bitmap bmp = base.Book.GraphicsForMeasurements.DpiY <= 144 ?
                                     Resources.Attachment : Resources.AttachmentVGA)
@@ -619,7 +619,7 @@ namespace RALVOVIA.Times.Books
             // right-aligned.
             if (this.Enclosure.Length != 0)
                 size = this.Enclosure.Length / 1024;
-            else if(this.Enclosure.OnlineStatus == DownloadedState.InternalStorage)
+            else if(this.Enclosure.OnlineStatus == DownloadedState.Downloaded)
             {
                 FileInfo info = new FileInfo(Enclosure.FileName);
                 if (info != null)
@@ -804,7 +804,7 @@ namespace RALVOVIA.Times.Books
             // Sorts by column 2, in the direction opposite to the user setting.
             newsList.Sort(
                 2,
-                Options.NewsSortOrder == Times.Engine.NewsSortOrder.Descending
+                Options.NewsSortOrder == Times.Engine.NewsSortOrder.NewestFirst
                                                 ? ListSortDirection.Ascending
                                                 : ListSortDirection.Descending);
 

@@ -1,13 +1,10 @@
 using System;
 using System.Drawing;
 using RALVOVIA.Books;
-using RALVOVIA.Corelib;
-using RALVOVIA.NewsAgent.NewsEngine;
+using RALVOVIA.Times.Engine;
 using RALVOVIA.Databases;
-using RALVOVIA.Net.Util;
-using RALVOVIA.Windows.Forms;
 
-namespace RALVOVIA.Times
+namespace RALVOVIA.Times.Books
 	{
 	/// <summary>
 	/// Page listing one channel's stories. It can also open with a specific story selected.
@@ -57,16 +54,10 @@ namespace RALVOVIA.Times
 
 		#region Overrides
 
-		// left menu
-		public override A6MenuItem CreateLeftMenu()
+		// the section's headlines (NewspaperControl.GotoSectionHeadlines)
+		public void GotoHeadlines()
 			{
-			return new A6MenuItem( Resources.Section, new A6MenuItemDelegate ( this.DoTopRightCornerClickAction ) );
-			}
-
-		// top menu
-		public override void DoTopRightCornerClickAction()
-			{
-			Globals.NewspaperControl.Book = new SectionBook( mSectionId );
+			NewspaperControl.Singleton.Book = new SectionBook( mSectionId );
 			}
 
 		protected override Bitmap CreateSmallHeaderImage()
@@ -74,7 +65,7 @@ namespace RALVOVIA.Times
 			// Sections with a preconfigured code get their own small header. All others use the
 			// default.
 			if ( mSectionPreconfCode != "" )
-				return HeaderImages.GetSmallHeader( mSectionPreconfCode );
+				return GetSmallHeader( mSectionPreconfCode );
 			return base.CreateSmallHeaderImage();
 			}
 

@@ -1,7 +1,6 @@
 using System.Drawing;
 using RALVOVIA.Databases;
 using RALVOVIA.Times.Engine;
-using RALVOVIA.Times.Books.Properties;
 using RALVOVIA.Books;
 
 namespace RALVOVIA.Times.Books

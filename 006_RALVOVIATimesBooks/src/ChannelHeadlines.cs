@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using RALVOVIA.Times.Books.Properties;
 using RALVOVIA.Times.Engine;
 using RALVOVIA.Books;
 using RALVOVIA.Databases;

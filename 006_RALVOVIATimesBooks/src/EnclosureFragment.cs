@@ -1,7 +1,7 @@
 using System.Drawing;
 using RALVOVIA.Times.Engine;
-using RALVOVIA.Times.Books.Properties;
 using RALVOVIA.Books;
+using RALVOVIA.Net.Util;
 
 namespace RALVOVIA.Times.Books
 {
@@ -76,7 +76,11 @@ namespace RALVOVIA.Times.Books
                         return;
                 }
 
-                ((FileSystemBaseEnclosure)(object)enc).Activate();
+                // A link enclosure has no file: its URL opens in the browser.
+                if (enc is HyperlinkEnclosure)
+                    NetUtil.StartHyperlink(enc.Url);
+                else
+                    ((FileSystemBaseEnclosure)(object)enc).Activate();
             }
             catch
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using RALVOVIA.Times.Engine;
-using RALVOVIA.Times.Books.Properties;
 using RALVOVIA.Books;
 
 namespace RALVOVIA.Times.Books

@@ -24,11 +24,11 @@ namespace RALVOVIA.Times.Books
 			{
 				switch (Options.FontSize)
 				{
-					case FontSize.VeryTiny: return Tahoma7;
-					case FontSize.Tiny: return Tahoma8;
-					case FontSize.Small: return Tahoma9;
-					case FontSize.Medium: return Tahoma10;
-					// Any level above Medium, or one not listed, gets 11 point.
+					case FontSize.Smallest: return Tahoma7;
+					case FontSize.Smaller: return Tahoma8;
+					case FontSize.Normal: return Tahoma9;
+					case FontSize.Bigger: return Tahoma10;
+					// Any level above Bigger, or one not listed, gets 11 point.
 					default: return Tahoma11;
 				}
 			}
@@ -40,10 +40,10 @@ namespace RALVOVIA.Times.Books
 			{
 				switch (Options.FontSize)
 				{
-					case FontSize.VeryTiny: return Tahoma8;
-					case FontSize.Tiny: return Tahoma9;
-					case FontSize.Small: return Tahoma10;
-					case FontSize.Medium: return Tahoma11;
+					case FontSize.Smallest: return Tahoma8;
+					case FontSize.Smaller: return Tahoma9;
+					case FontSize.Normal: return Tahoma10;
+					case FontSize.Bigger: return Tahoma11;
 					default: return Tahoma12;
 				}
 			}
@@ -55,10 +55,10 @@ namespace RALVOVIA.Times.Books
 			{
 				switch (Options.FontSize)
 				{
-					case FontSize.VeryTiny: return Tahoma9;
-					case FontSize.Tiny: return Tahoma10;
-					case FontSize.Small: return Tahoma11;
-					case FontSize.Medium: return Tahoma12;
+					case FontSize.Smallest: return Tahoma9;
+					case FontSize.Smaller: return Tahoma10;
+					case FontSize.Normal: return Tahoma11;
+					case FontSize.Bigger: return Tahoma12;
 					default: return Tahoma14;
 				}
 			}

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using RALVOVIA.Times.Engine;
-using RALVOVIA.Times.Books.Properties;
 using RALVOVIA.Books;
 
 namespace RALVOVIA.Times.Books

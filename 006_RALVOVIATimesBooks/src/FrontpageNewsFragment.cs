@@ -1,5 +1,4 @@
 using System.Drawing;
-using RALVOVIA.Times.Books.Properties;
 using RALVOVIA.Books;
 using RALVOVIA.Times.Engine;
 

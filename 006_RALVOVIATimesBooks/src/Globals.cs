@@ -1,41 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
 using RALVOVIA.Databases;
-using RALVOVIA.NewsAgent.NewsEngine;
+using RALVOVIA.Times.Engine;
 
-namespace RALVOVIA.Times
+namespace RALVOVIA.Times.Books
 {
 	public static class Globals
 	{
 		private static readonly Object mLocker = new Object();
 
-		private static NewsSession mSession;
-		private static NewspaperControl mNewspaperControl;
 		private static List<NewsSection> mSortedActiveSections;
 		
-		public static NewsSession Session
-		{
-			get
-			{
-				if (mSession == null)
-				{
-					OpenSession();
-				}
-				
-				return mSession;
-			}
-		}
-
 		public static Database Database
 		{
 			get
 			{
-				if (mSession == null)
-				{
-					OpenSession();
-				}
-				
 				return NewsSession.Database;
 			}
 		}
@@ -109,68 +88,6 @@ namespace RALVOVIA.Times
 			{
 				mSortedActiveSections = null;
 			}
-		}
-
-		public static NewspaperControl NewspaperControl
-		{
-			set
-			{
-				mNewspaperControl = value;
-			}
-			
-			get
-			{
-				return mNewspaperControl;
-			}
-		}
-
-		public static void Dispose()
-		{
-			try
-			{
-				if (mSession != null)
-				{
-					mSession.Dispose();
-				}
-			}
-			catch
-			{
-			}
-		}
-		
-		private static void OpenSession()
-		{
-			try
-			{
-				mSession = new NewsSession(Options.Database, NewspaperRefreshHandler, DatabaseInitializing);
-				mSession.SectionListChanged += mSession_SectionListChanged;
-				mSession.NewMessage += mSession_NewMessage;
-			}
-			catch
-			{
-				string message = "Application was unable to start-up.\n\nPlease attempt to reload the database from your desktop backup.\n\nFor further help, please go to www.vendor.example/support.";
-				MessageBox.Show(message, "Unable to access database.", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-				Application.Exit();
-			}
-		}
-		
-		public static void DatabaseInitializing(float progress)
-		{
-			DatabaseInitializingDialog.ShowProgress(progress);
-		}
-
-		private static void NewspaperRefreshHandler(NewsSection section, float progress)
-		{
-			NewspaperControl.HandleSectionRefresh(section, progress);
-		}
-
-		private static void mSession_SectionListChanged()
-		{
-			ResetSortedSections();
-		}
-		
-		private static void mSession_NewMessage(string message)
-		{
 		}
 	}
 }

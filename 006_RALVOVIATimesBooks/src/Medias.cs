@@ -35,7 +35,7 @@ namespace RALVOVIA.Times.Books
                 // image.
                 if (mBigNew == null)
                 {
-                    mBigNew = Properties.Resources.ImgNewNews;
+                    mBigNew = Resources.ImgNewNews;
                 }
                 return mBigNew;
             }
@@ -48,7 +48,7 @@ namespace RALVOVIA.Times.Books
             {
                 if (mBigNewVga == null)
                 {
-                    mBigNewVga = Properties.Resources.ImgNewNewsVga;
+                    mBigNewVga = Resources.ImgNewNewsVga;
                 }
                 return mBigNewVga;
             }
@@ -107,7 +107,7 @@ namespace RALVOVIA.Times.Books
         /// </summary>
         public static Bitmap GetImageGeneric()
         {
-            return Properties.Resources.ImgGeneSM;
+            return Resources.ImgGeneSM;
         }
 
         public static Bitmap GetBitmap(string resName)

@@ -1,14 +1,13 @@
 using System;
 using RALVOVIA.Books;
-using RALVOVIA.Corelib;
 using System.Globalization;
 
-namespace RALVOVIA.Times
+namespace RALVOVIA.Times.Books
 	{
 	public class NewsDateAuthorFragment : Html
 		{
-		public NewsDateAuthorFragment( MultiFragment container, DateTime dateTime, string author, FontGroup fontGroup, ParagraphAlignment alignment ) : 
-			base( container, DateAuthorToString( dateTime, author ), fontGroup, false, alignment )
+		public NewsDateAuthorFragment( MultiFragment container, DateTime dateTime, string author, ParagraphAlignment alignment ) : 
+			base( container, DateAuthorToString( dateTime, author ), Fonts.NewsFontGroup, false, alignment )
 			{
 			}
 

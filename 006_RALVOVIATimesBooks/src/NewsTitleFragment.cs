@@ -1,9 +1,9 @@
 using RALVOVIA.Books;
-using RALVOVIA.NewsAgent.NewsEngine;
+using RALVOVIA.Times.Engine;
 using System.Drawing;
 using RALVOVIA.Net.Util;
 
-namespace RALVOVIA.Times
+namespace RALVOVIA.Times.Books
 {
 	/// <summary>
 	/// Html containing the Title of a News, with handling of new icon and mouse click to start hyperlink
@@ -16,7 +16,7 @@ namespace RALVOVIA.Times
 		public NewsTitleFragment(MultiFragment container, News news, FontGroup fontGroup)
 			: base(container, news.Title, fontGroup, true, ParagraphAlignment.Left)
 		{
-			mLink = news.Link.OriginalString;
+			mLink = news.Link;
 			// The new icon reflects the browsed state when the fragment was built and does not
 			// change until the page is rebuilt.
 			mShowNewIcon = !news.Browsed;

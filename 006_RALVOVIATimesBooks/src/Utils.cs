@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using RALVOVIA.Books;
-using RALVOVIA.Corelib;
+using Microsoft.Win32;
 
 
 
@@ -57,6 +57,27 @@ namespace RALVOVIA.Times.Books
     
     [DllImport("coredll.dll")]
     public static extern void SipShowIM(uint dwFlag);
+
+		/// <summary>
+		/// Owner name from the device settings (AboutBook's editor in chief).
+		/// </summary>
+		public static string GetOwnerName()
+		{
+			RegistryKey rKey = Registry.CurrentUser.OpenSubKey("ControlPanel\\Owner");
+			// Falls back to "You" when the owner key does not exist.
+			if (rKey == null)
+				return "You";
+			byte[] valueBytes = rKey.GetValue("Owner") as byte[];
+			// Reads the first 72 bytes as UTF-16, at most 36 characters, then trims trailing NUL
+			// padding.
+			return System.Text.Encoding.Unicode.GetString(valueBytes, 0, 72).TrimEnd(new char[] { '\0' });
+		}
+
+		public static float AdjustToDpi(Graphics g, float value)
+		{
+			// Converts 96-dpi units to device pixels: at 192 dpi, 14 becomes 28.
+			return g.DpiX / 96 * value;
+		}
 
     public static void DrawString(Graphics g, string text, Font font, Color color, RectangleF r, StringAlignment alignment, bool wrap)
     {
