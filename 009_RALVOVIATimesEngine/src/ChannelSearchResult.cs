@@ -1,6 +1,5 @@
 using System;
 using RALVOVIA.Times.Engine.Properties;
-using RALVOVIA.Net.ChannelSearch;
 
 namespace RALVOVIA.Times.Engine
 {

@@ -181,7 +181,7 @@ namespace RALVOVIA.Times.Engine
 					Bookmark bookmark = new Bookmark( this, NewsSection.Title, ( channel == null ) ? string.Empty : channel.Title, ( channel == null ) ? string.Empty : channel.Url );
 					bookmark.Create( Database );
 				}else{
-					Bookmark bookmark = Database.Records<Bookmark>( Bookmark.IDX_NEWS_ID, Id )[0];
+					Bookmark bookmark = Database.Records<Bookmark>( Bookmark.IDX_NEWSID, Id )[0];
 					if( bookmark != null )
 						bookmark.DeleteCalledFromNews();
 				}

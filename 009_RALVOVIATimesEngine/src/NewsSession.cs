@@ -46,17 +46,6 @@ namespace RALVOVIA.Times.Engine
 
         #endregion Private Fields
 
-        #region Public Delegates
-
-        public delegate void NewMessageEventDelegate(string message);
-        public delegate void NewLanguageEventDelegate(string code, string description);
-        public delegate void SectionListChangedDelegate();
-        public delegate void NewsSectionEventDelegate(NewsSection section, float channelsProgress, float pictureProgress, float filesProgress);
-        public delegate void DatabaseInitializationDelegate(float progress);
-        public delegate void SeriousProblemDelegate();
-
-        #endregion Public Delegates
-
         #region Public Events
 
         public static event NewMessageEventDelegate NewMessage;
@@ -116,7 +105,7 @@ namespace RALVOVIA.Times.Engine
                 if (!Directory.Exists(Options.EnclosuresLocation))
                     Directory.CreateDirectory(Options.EnclosuresLocation);
 
-                mAppPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                mAppPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 
                 try
                 {

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Threading;
 using Microsoft.Win32;
 using RALVOVIA.CoreLib;
+using RALVOVIA.Databases;
 
 namespace RALVOVIA.Times.Engine
 {
@@ -253,7 +254,7 @@ namespace RALVOVIA.Times.Engine
         {
             get
             {
-                if (mParameters == null)
+                if (mParameters == null || mParameters.Database != NewsSession.Database)
                 {
                     RecordList<Parameters> recs = NewsSession.Database.Records<Parameters>();
                     if (recs.Count == 0)
@@ -271,7 +272,7 @@ namespace RALVOVIA.Times.Engine
             }
             set
             {
-                if (mParameters == null)
+                if (mParameters == null || mParameters.Database != NewsSession.Database)
                 {
                     RecordList<Parameters> recs = NewsSession.Database.Records<Parameters>();
                     if (recs.Count == 0)

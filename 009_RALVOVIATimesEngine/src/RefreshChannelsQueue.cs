@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RALVOVIA.Database;
 
 namespace RALVOVIA.Times.Engine
 {

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using RALVOVIA.CoreLib;
 using RALVOVIA.Times.Engine;
-using RALVOVIA.Times.Engine.Database;
 using System.Xml;
-using RALVOVIA.Times.Exceptions;
 using System.IO;
-using RALVOVIA.Database.QueryObjects;
 using RALVOVIA.Net.Util;
 
 namespace RALVOVIA.Times.Engine

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using RALVOVIA.Times.Engine;
-using RALVOVIA.Times.Engine.Database;
 using System.IO;
 using System.Net;
 using System.Xml;
@@ -9,8 +8,6 @@ using RALVOVIA.CoreLib;
 using System.Windows.Forms;
 using System.Web;
 using RALVOVIA.Net.Util;
-using RALVOVIA.Database;
-using RALVOVIA.Database.QueryObjects;
 
 namespace RALVOVIA.Times.Engine
 {

@@ -6,10 +6,8 @@ using System.Drawing.Imaging;
 
 using RALVOVIA.Databases;
 using RALVOVIA.Net.Util;
-using RALVOVIA.Runtime;
-using RALVOVIA.Utilities;
 
-namespace RALVOVIA.NewsAgent.NewsEngine
+namespace RALVOVIA.Times.Engine
 {
     /// <summary>
     /// A NewsChannel, actually a rss feed, rdf or equivalent, containing recent
@@ -85,6 +83,21 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         private bool mChannelHasBeenSelected = false;
         private bool mCommunityShared = false;
         private bool mImagesAreResized = false;
+        private bool mSignaled = false;
+        private bool mDownloadsImages = true;
+        private bool mOverridesRefreshOptions = false;
+        private int mMaxEnclosureSize = 10;
+        private bool mFullContent = false;
+
+        /// <summary>
+        /// Columns of the channel's indexes, as the record stores them.
+        /// </summary>
+        public static class DBCol
+        {
+            public const int NewsSectionId = IDX_NEWS_SECTION_ID;
+            public const int Id = IDX_INTERNAL_CODE;
+            public const int Selected = IDX_SELECTED;
+        }
 
         /// <summary>
         /// Constructs a new News Channel.
@@ -452,10 +465,10 @@ namespace RALVOVIA.NewsAgent.NewsEngine
                 }
                 else if (this.ImageUrl.Length > 0 && Id != -1)
                 {
-                    string imgFile = GetChannelLocation() + "\\" + ChannelImageName + ".png";
-                    if (File.Exists(imgFile))
+                    RecordList<ChannelImage> stored = Database.Records<ChannelImage>(ChannelImage.IDX_CHANNELID, Id);
+                    if (stored.Count > 0 && stored[0].Image != null)
                     {
-                        return new Bitmap(imgFile);
+                        return stored[0].Image;
                     }
                     else
                     {
@@ -472,6 +485,52 @@ namespace RALVOVIA.NewsAgent.NewsEngine
             {
                 mImage = value;
             }
+        }
+
+        /// <summary>
+        /// Set by the parser once it has signalled the refresh pool for this refresh (not stored).
+        /// </summary>
+        public bool Signaled
+        {
+            get { return mSignaled; }
+            set { mSignaled = value; }
+        }
+
+        /// <summary>
+        /// Whether the images found in the news are downloaded, when the channel overrides the
+        /// refresh options.
+        /// </summary>
+        public bool DownloadsImages
+        {
+            get { return mDownloadsImages; }
+            set { mDownloadsImages = value; }
+        }
+
+        /// <summary>
+        /// True when the channel's own DownloadsImages and MaxEnclosureSize replace the global options.
+        /// </summary>
+        public bool OverridesRefreshOptions
+        {
+            get { return mOverridesRefreshOptions; }
+            set { mOverridesRefreshOptions = value; }
+        }
+
+        /// <summary>
+        /// Largest enclosure downloaded for this channel, in megabytes.
+        /// </summary>
+        public int MaxEnclosureSize
+        {
+            get { return mMaxEnclosureSize; }
+            set { mMaxEnclosureSize = value; }
+        }
+
+        /// <summary>
+        /// True when the news' full content is fetched from their links instead of the feed's description.
+        /// </summary>
+        public bool FullContent
+        {
+            get { return mFullContent; }
+            set { mFullContent = value; }
         }
 
         /// <summary>
@@ -544,6 +603,29 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         }
 
         /// <summary>
+        /// Refresh asked by the user on this channel: queued ahead of the waiting channels.
+        /// </summary>
+        public void RefreshPrioritized()
+        {
+            if (NetUtil.IsNetworked())
+            {
+                NewsSession.ThreadPoolRefresh.AddToTop(this.Id, mNewsSectionId);
+            }
+        }
+
+        /// <summary>
+        /// Marks every news of the channel as browsed.
+        /// </summary>
+        public void MarkAsRead()
+        {
+            foreach (News news in Database.Records<News>(Engine.News.IDX_CHANNEL_ID, this.Id).Restrict(Engine.News.IDX_STATE, (long)NewsState.New))
+            {
+                news.State = NewsState.Browsed;
+                news.Update();
+            }
+        }
+
+        /// <summary>
         /// Request to refresh the channel only.
         /// 
         /// This request allows to overwrite the channel TTL.
@@ -598,34 +680,20 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         #region Utilities
 
         /// <summary>
-        /// Returns the location where channel and news files are written to:
-        /// Example: "C:\\Program Files\\Test\\SectionData\\Section0\\Channel10"
-        /// </summary>
-        internal string GetChannelLocation()
-        {
-            // Built from the section id and the channel id, for example a section 0 channel 10
-            // path ending in "Section0\\Channel10". Both ids must be set before this is called.
-            return Options.SectionsLocation + NewsSection.Prefix + NewsSectionId +"\\" + Prefix + Id;
-        }
-
-        /// <summary>
         /// Overrides to verify and possibly delete the image/news data.
         /// </summary>
         public override void Delete()
         {
-            using (Transaction tr = new Transaction(Database))
             {
-                // News is deleted before the refresh is aborted and the record removed, all inside
-                // one transaction.
+                // News is deleted before the refresh is aborted and the record removed.
                 DeleteNewsAndChannelData();
 
                 // Update the thread pool sequencing refresh, to make sure
                 // nothing is still being downloaded for this channel.
-                NewsSession.ThreadPoolRefresh.Abort(this.Id);
+                NewsSession.ThreadPoolRefresh.Abort(this);
 
                 // Delete the record from its position.
                 base.Delete();
-                tr.Commit();
             }
         }
 
@@ -635,18 +703,15 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         /// </summary>
         public override void Create(Database database)
         {
-            // The base create runs first so that Id is assigned before the directory path is
-            // built.
+            // The base create runs first so that Id is assigned before the image record is
+            // stored under it.
             base.Create(database);
-            string imgDir = GetChannelLocation();
-            if (!Directory.Exists(imgDir))
-                Directory.CreateDirectory(imgDir);
 
             if (mImage != null)
             {
-                ImagesProcessorEngine.SaveImage(mImage, imgDir + "\\" + ChannelImageName + ".png", ChannelImageType);
+                new ChannelImage(Id, mImage).Create(database);
                 // The image is disposed after saving, and later reads of Image load it from the
-                // saved file.
+                // stored record.
                 mImage.Dispose();
                 mImage = null;
             }
@@ -672,6 +737,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
                 mUrl = parsed.Url;
                 mTitle = parsed.Title;
                 mDescription = parsed.Description;
+                mUrlChanged = false;
             }
             base.Update();
 
@@ -682,7 +748,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
             {
                 // Update the thread pool sequencing refresh, to make sure
                 // nothing is still being downloaded for this channel.
-                NewsSession.ThreadPoolRefresh.Abort(this.Id);
+                NewsSession.ThreadPoolRefresh.Abort(this);
 
                 // Delete the data held in the system related to this channel.
                 DeleteNewsAndChannelData();
@@ -703,7 +769,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         /// <summary>
         /// Version signature of the stored record.
         /// </summary>
-        protected override int Signature
+        protected override short Signature
         {
             get
             {
@@ -747,6 +813,10 @@ namespace RALVOVIA.NewsAgent.NewsEngine
                 // matching the order in Write.
                 mCommunityShared = r.ReadBoolean();
                 mImagesAreResized = r.ReadBoolean();
+                mDownloadsImages = r.ReadBoolean();
+                mOverridesRefreshOptions = r.ReadBoolean();
+                mMaxEnclosureSize = r.ReadInt32();
+                mFullContent = r.ReadBoolean();
             }
             catch (System.Threading.ThreadAbortException)
             {
@@ -786,6 +856,10 @@ namespace RALVOVIA.NewsAgent.NewsEngine
             w.Write(mPassword);
             w.Write(mCommunityShared);
             w.Write(mImagesAreResized);
+            w.Write(mDownloadsImages);
+            w.Write(mOverridesRefreshOptions);
+            w.Write(mMaxEnclosureSize);
+            w.Write(mFullContent);
         }
 
         /// <summary>
@@ -816,8 +890,8 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         /// </summary>
         private void DeleteNewsAndChannelData()
         {
-            // Ensure any news associated to the channel is removed.
-            foreach (News news in this.News)
+            // Ensure any news associated to the channel is removed, browsed or not.
+            foreach (News news in Database.Records<News>(Engine.News.IDX_CHANNEL_ID, this.Id))
             {
                 try
                 {
@@ -829,14 +903,10 @@ namespace RALVOVIA.NewsAgent.NewsEngine
                 }
             }
 
-            // Remove the channel directory from the disk.
+            // Remove the stored channel image.
             try
             {
-                // Failures are ignored so a locked file cannot block deleting the channel.
-                if (Directory.Exists(GetChannelLocation()))
-                {
-                    Directory.Delete(GetChannelLocation(), true);
-                }
+                Database.Records<ChannelImage>(ChannelImage.IDX_CHANNELID, this.Id).FastDelete();
             }
             catch
             {

@@ -8,12 +8,10 @@ using System.Reflection;
 using System.Threading;
 using RALVOVIA.Databases;
 using RALVOVIA.Net.Util;
-using RALVOVIA.Runtime;
-using RALVOVIA.Utilities;
 
 using System.Collections.Generic;
 
-namespace RALVOVIA.NewsAgent.NewsEngine
+namespace RALVOVIA.Times.Engine
 {
     /// <summary>
     /// A section in the News Agent is a representation of a collection
@@ -162,6 +160,23 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         }
 
         /// <summary>
+        /// True when the section holds a selected channel (it is then part of the newspaper).
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return ContainsSelectedChannel(); }
+        }
+
+        /// <summary>
+        /// Marks every news of the section's channels as browsed.
+        /// </summary>
+        public void MarkAsRead()
+        {
+            foreach (NewsChannel channel in NewsChannels(false))
+                channel.MarkAsRead();
+        }
+
+        /// <summary>
         /// Returns the total amount of new news qty in the section.
         /// </summary>
         public int NewNewsQty
@@ -246,21 +261,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         /// </summary>        
         public override void Create(Database database)
         {
-            // The base create must run first because the directory name depends on the Id it
-            // assigns.
             base.Create(database);
-
-            // Cleanup existing directory with the same name if it already exists.
-            string sectionDirectory = Options.SectionsLocation + Prefix + Id;
-            // The ids of deleted records can be reused, so a leftover directory would mix in stale
-            // files.
-            if (Directory.Exists(sectionDirectory))
-            {
-                Directory.Delete(sectionDirectory, true);
-            }
-
-            // Create the new folder.
-            Directory.CreateDirectory(Options.SectionsLocation + Prefix + Id);
         }
 
         /// <summary>
@@ -270,7 +271,6 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         {
             // Failures to delete a channel or the directory are ignored so the section record is
             // always deleted and the transaction committed.
-            using (Transaction tr = new Transaction(Database))
             {
                 foreach (NewsChannel channel in NewsChannels(false))
                 {
@@ -283,16 +283,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
                         // Ignore thrown exception if delete attempt of image file fails.
                     }
                 }
-                try
-                {
-                   Directory.Delete(Options.SectionsLocation + Prefix + Id, true);
-                }
-                catch
-                {
-                    // Ignore thrown exception if delete attempt of image file fails.
-                }
                 base.Delete();
-                tr.Commit();
             }
         }
 
@@ -313,8 +304,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
                 return;
             }
 
-            // the set quantity of bytes was retreived.
-            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SectionData\\";
+            string path = Options.BackgroundImagesLocation;
             // All three image variants must already exist to skip downloading; if any one is
             // missing, all three are fetched again.
             if (File.Exists(path + mInternalCode + ".png") && File.Exists(path + mInternalCode + "SM.png") && File.Exists(path + mInternalCode + "FP.png") && !forceDownload)
@@ -345,7 +335,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         /// </summary>
         private void EnsureHeaderImagesDownloadedThread()
         {
-            string sectionDataDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\SectionData\\";
+            string sectionDataDirectory = Options.BackgroundImagesLocation;
             string culture = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
             // Images exist only for English and French; any other language falls back to English.
             if (culture != "en" && culture != "fr")
@@ -353,18 +343,18 @@ namespace RALVOVIA.NewsAgent.NewsEngine
                 culture = "en";
             }
 
-            // Creates the SectionData directory if it does not exist.
+            // Creates the background images directory if it does not exist.
             if (!Directory.Exists(sectionDataDirectory))
             {
                 Directory.CreateDirectory(sectionDataDirectory);
             }
             // Each download fails silently on its own, so one missing image does not stop the
             // other two.
-            DownloadHeaderImagesThread("http://www.newsimages.example/timesData/" + culture + "/" + mInternalCode + ".png",
+            DownloadHeaderImagesThread(Options.TimesDataInternetUrl + culture + "/" + mInternalCode + ".png",
                                        sectionDataDirectory + mInternalCode + ".png");
-            DownloadHeaderImagesThread("http://www.newsimages.example/timesData/" + culture + "/" + mInternalCode + "SM.png",
+            DownloadHeaderImagesThread(Options.TimesDataInternetUrl + culture + "/" + mInternalCode + "SM.png",
                                        sectionDataDirectory + mInternalCode + "SM.png");
-            DownloadHeaderImagesThread("http://www.newsimages.example/timesData/" + culture + "/" + mInternalCode + "FP.png",
+            DownloadHeaderImagesThread(Options.TimesDataInternetUrl + culture + "/" + mInternalCode + "FP.png",
                                        sectionDataDirectory + mInternalCode + "FP.png");
         }
         /// <summary>
@@ -386,7 +376,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
             FileStream fs = null;
             try
             {
-                httpRequest = (HttpWebRequest)WebRequest.Create(url.Trim());
+                httpRequest = Http.GetHttpWebRequest(url.Trim());
                 httpResponse = (HttpWebResponse)httpRequest.GetResponse();
                 netStream = httpResponse.GetResponseStream();
                 // FileMode.Create truncates an existing file. A failed download can therefore
@@ -445,7 +435,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
         /// <summary>
         /// Overriden.
         /// </summary>
-        protected override int Signature
+        protected override short Signature
         {
             get
             {

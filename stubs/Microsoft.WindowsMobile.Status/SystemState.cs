@@ -1,0 +1,58 @@
+// Stand-in for Microsoft.WindowsMobile.Status (Windows Mobile only): this machine has no phone and
+// no ActiveSync, so no call is ever under way, no sync either, and Changed never fires.
+using System;
+
+namespace Microsoft.WindowsMobile.Status
+{
+    public enum SystemProperty
+    {
+        ActiveSyncSyncing,
+        PhoneCallCalling,
+        PhoneIncomingCall,
+        PhoneCallTalking,
+    }
+
+    public class ChangeEventArgs : EventArgs
+    {
+        private readonly object mNewValue;
+
+        public ChangeEventArgs(object newValue)
+        {
+            mNewValue = newValue;
+        }
+
+        public object NewValue
+        {
+            get { return mNewValue; }
+        }
+    }
+
+    public delegate void ChangeEventHandler(object sender, ChangeEventArgs args);
+
+    public class SystemState
+    {
+        private readonly SystemProperty mProperty;
+
+        public SystemState(SystemProperty property)
+        {
+            mProperty = property;
+        }
+
+        public event ChangeEventHandler Changed;
+
+        public SystemProperty Property
+        {
+            get { return mProperty; }
+        }
+
+        public object CurrentValue
+        {
+            get { return 0; }
+        }
+
+        public static bool PhoneCallTalking
+        {
+            get { return false; }
+        }
+    }
+}
