@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using RALVOVIA.Books;
-using RALVOVIA.NewsAgent.NewsEngine;
+using RALVOVIA.Times.Engine;
 using RALVOVIA.Windows.Forms;
 
 namespace RALVOVIA.Times
@@ -17,7 +17,6 @@ namespace RALVOVIA.Times
 		private System.Windows.Forms.MenuItem mnuSearch;
 		private System.Windows.Forms.MenuItem mnuCancel;
 		private DialogSubtitle dialogSubtitle1;
-		private RALVOVIA.Books.BookControl bookControl1;
 		private NewsSection mSection;
 
 		//[[ initialization & finalization ]]----------------------------------
@@ -37,7 +36,6 @@ namespace RALVOVIA.Times
 			this.label1 = new System.Windows.Forms.Label();
 			this.edtKeywords = new RALVOVIA.Windows.Forms.A6TextBox();
 			this.dialogSubtitle1 = new DialogSubtitle();
-			this.bookControl1 = new RALVOVIA.Books.BookControl();
 			this.SuspendLayout();
 
 			this.mainMenu1.MenuItems.Add(this.mnuSearch);
@@ -53,12 +51,9 @@ namespace RALVOVIA.Times
 			resources.ApplyResources(this.dialogSubtitle1, "dialogSubtitle1");
 			this.dialogSubtitle1.Name = "dialogSubtitle1";
 			this.dialogSubtitle1.TabStop = false;
-			resources.ApplyResources(this.bookControl1, "bookControl1");
-			this.bookControl1.Name = "bookControl1";
 			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 			resources.ApplyResources(this, "$this");
-			this.Controls.Add(this.bookControl1);
 			this.Controls.Add(this.dialogSubtitle1);
 			this.Controls.Add(this.label1);
 			this.Controls.Add(this.edtKeywords);
@@ -85,44 +80,20 @@ namespace RALVOVIA.Times
 			}
 		}
 
-		protected override void OnClosing(CancelEventArgs e)
-		{
-			// Only Cancel skips adding; any other way of closing adds the ticked feeds.
-			if (DialogResult == DialogResult.Cancel)
-				return;
-
-			var book = (ChannelSearchBook)bookControl1.Book;
-			if (book == null)
-				return;
-
-			Cursor.Current = Cursors.WaitCursor;
-
-			foreach (var fragment in book.ChannelSearchFragments)
-				if (fragment.Checked)
-				{
-					// Each feed is added in its own try, so one failure skips only that feed and
-					// the rest are still added.
-					try
-					{
-						var channel = new NewsChannel();
-						channel.NewsSectionId = mSection.Id;
-						channel.Title = fragment.ChannelSearchResult.Name;
-						channel.Url = fragment.ChannelSearchResult.Url;
-						channel.Create(Globals.Database);
-					}
-					catch
-					{
-					}
-				}
-
-			Cursor.Current = null;
-		}
-
 		private void mnuSearch_Click(object sender, EventArgs e)
 		{
-			// A new search replaces the previous results, dropping earlier ticks.
-			bookControl1.Book = new ChannelSearchBook(edtKeywords.Text);
-			bookControl1.Focus();
+			// The results open in AddChannelsOnlineDialog2, which adds the ticked feeds on OK;
+			// after Cancel there this dialog stays open for another search.
+			ChannelSearchResult[] results;
+			Cursor.Current = Cursors.WaitCursor;
+			using (ChannelSearch channelSearch = new ChannelSearch())
+				results = channelSearch.Search(edtKeywords.Text);
+			Cursor.Current = null;
+
+			AddChannelsOnlineDialog2 dialog = new AddChannelsOnlineDialog2();
+			dialog.ShowDialog(this, mSection, results);
+			if (dialog.DialogResult == DialogResult.OK)
+				DialogResult = DialogResult.OK;
 		}
 
 		private void mnuCancel_Click(object sender, EventArgs e)

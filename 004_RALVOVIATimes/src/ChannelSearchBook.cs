@@ -2,19 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using RALVOVIA.Books;
-using RALVOVIA.NewsAgent.NewsEngine;
+using RALVOVIA.Times.Books;
+using RALVOVIA.Times.Engine;
 
 namespace RALVOVIA.Times
 {
 	public class ChannelSearchBook : Book
 	{
-		private string mSearchWords;
+		private ChannelSearchResult[] mResults;
 		
 		private List<ChannelSearchFragment> mChannelSearchFragments = new List<ChannelSearchFragment>();
 		
-		public ChannelSearchBook(string searchWords)
+		public ChannelSearchBook(ChannelSearchResult[] results)
 		{
-			mSearchWords = searchWords;
+			mResults = results;
 		}
 		
 		protected override Rectangle GetPageRect(Rectangle bookRect)
@@ -32,9 +33,9 @@ namespace RALVOVIA.Times
 		
 		protected override void Build()
 		{
-			using(ChannelSearch channelSearch = new ChannelSearch())
+			// The search ran before (AddChannelsOnlineDialog); the book lists its results.
 			{
-		        foreach (ChannelSearchResult channelSearchResult in channelSearch.Search(mSearchWords))
+		        foreach (ChannelSearchResult channelSearchResult in mResults)
 				{
 					try
 					{

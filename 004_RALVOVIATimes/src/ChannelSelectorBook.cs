@@ -1,7 +1,8 @@
 using System.Drawing;
 using System.Windows.Forms;
 using RALVOVIA.Books;
-using RALVOVIA.NewsAgent.NewsEngine;
+using RALVOVIA.Times.Books;
+using RALVOVIA.Times.Engine;
 
 namespace RALVOVIA.Times
 {
@@ -26,7 +27,7 @@ namespace RALVOVIA.Times
 				
 				int id = ((ChannelSelectorFragment)fragment).ChannelId;
 
-				return Globals.Database.GetRecord<NewsChannel>(id);
+				return NewsSession.Database.GetRecord<NewsChannel>(id);
 			}
 		}
 

@@ -3,8 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using RALVOVIA.Windows.Forms;
 using RALVOVIA.Databases;
-using RALVOVIA.NewsAgent;
-using RALVOVIA.NewsAgent.NewsEngine;
+using RALVOVIA.Times.Books;
+using RALVOVIA.Times.Engine;
 using System.Collections.Generic;
 
 namespace RALVOVIA.Times
@@ -31,7 +31,6 @@ namespace RALVOVIA.Times
 		private SaveFileDialog OMPLExportDlg;
 		private MenuItem mniImportOpmlFile;
 		private MenuItem mniImportOpmlUrl;
-		private OpenFileDialog OpmlImportDlg;
 		private MenuItem mniImportBlogline;
 
 		public ConfigNewspaperDialog()
@@ -72,7 +71,7 @@ namespace RALVOVIA.Times
 			// still runs.
 			try
 			{
-				List<NewsSection> sortedSections = new List<NewsSection>(Globals.Database.Records<NewsSection>());
+				List<NewsSection> sortedSections = new List<NewsSection>(NewsSession.Database.Records<NewsSection>());
 				// Sections sort by title using culture-sensitive comparison. Each item's Tag holds
 				// its section for edit and delete.
 				sortedSections.Sort(delegate(NewsSection s1, NewsSection s2) { return s1.Title.CompareTo(s2.Title); });
@@ -228,35 +227,12 @@ namespace RALVOVIA.Times
 
 		private void mniImportOpmlFile_Click(object sender, System.EventArgs e)
 		{
-			if (OpmlImportDlg.ShowDialog() == DialogResult.OK)
-			{
-				Cursor.Current = Cursors.WaitCursor;
-				
-				try
-				{
-					// Sorted sections are reset only after a successful import, but the list is
-					// refreshed either way.
-					int count = OpmlFile.Import(OpmlImportDlg.FileName, string.Empty, string.Empty);
-					string message = string.Format(Resources.ImportSuccessMsg, count.ToString());
-					MessageBox.Show(message, 
-						Resources.ImportCompletedTitle, 
-						MessageBoxButtons.OK, 
-						MessageBoxIcon.Asterisk, 
-						MessageBoxDefaultButton.Button1);
-					Globals.ResetSortedSections();
-				}
-				catch
-				{
-					MessageBox.Show(Resources.ImportFailMsg, 
-						Resources.ImportCompletedTitle, 
-						MessageBoxButtons.OK, 
-						MessageBoxIcon.Asterisk, 
-						MessageBoxDefaultButton.Button1);				
-				}
+			// OpmlImportDialog lists the files of My Documents and imports the chosen one,
+			// showing the outcome itself.
+			if (OpmlImportDialog.ShowOpmlImportDialog(this))
+				Globals.ResetSortedSections();
 
-				this.RefreshSectionListView();
-				Cursor.Current = null;
-			}
+			this.RefreshSectionListView();
 		}
 
 		private void mniImportOpmlUrl_Click(object sender, System.EventArgs e)
@@ -322,7 +298,6 @@ namespace RALVOVIA.Times
 			this.imageList1 = new System.Windows.Forms.ImageList();
 			this.dialogSubtitle1 = new RALVOVIA.Times.DialogSubtitle();
 			this.OMPLExportDlg = new System.Windows.Forms.SaveFileDialog();
-			this.OpmlImportDlg = new System.Windows.Forms.OpenFileDialog();
 			this.mniImportBlogline = new System.Windows.Forms.MenuItem();
 			this.SuspendLayout();
 			//
@@ -418,10 +393,6 @@ namespace RALVOVIA.Times
 			// OMPLExportDlg
 			//
 			resources.ApplyResources(this.OMPLExportDlg, "OMPLExportDlg");
-			//
-			// OpmlImportDlg
-			//
-			resources.ApplyResources(this.OpmlImportDlg, "OpmlImportDlg");
 			//
 			// mniImportBlogline
 			//

@@ -48,6 +48,8 @@ namespace RALVOVIA.Times
             InitializeComponent();
 
             ShowProgressDelegate = new DatabaseInitializationDelegate(ShowProgress);
+            // Runs before any session (Program.2): only the database is opened, at the settings' place.
+            NewsSession.Initialize(Options.Database);
 
             if (operation == Operation.Import)
             {
@@ -63,6 +65,9 @@ namespace RALVOVIA.Times
 
                 NewsSession.ExportDatabaseAndSettings(ShowProgressDelegate);
             }
+
+            // The engine reports no progress: the work is done here, which ends the program.
+            ShowProgress(1);
         }
 
         /// <summary>
