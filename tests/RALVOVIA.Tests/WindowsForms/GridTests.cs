@@ -44,7 +44,6 @@ namespace RALVOVIA.Tests.WindowsForms
             form.ClientSize = new Size(240, 300);
             form.Controls.Add(grid);
             form.Show();
-            form.Activate();
             grid.List = rows;
             Application.DoEvents();
         }
