@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using RALVOVIA.Corelib;
 using RALVOVIA.Windows.Forms;
 using RALVOVIA.Shopping.Engine;
 
