@@ -92,6 +92,8 @@ namespace RALVOVIA.Shopping
 
         protected override void OnClosing(CancelEventArgs e)
         {
+            // The device's title-bar ok closes a dialog with OK; a desktop close box leaves None here.
+            if (DialogResult == DialogResult.None) DialogResult = DialogResult.OK;
             base.OnClosing(e);
             input.Enabled = false;
             // A null product means the Delete menu already removed it from the database; there is

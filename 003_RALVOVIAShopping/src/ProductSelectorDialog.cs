@@ -185,6 +185,8 @@ namespace RALVOVIA.Shopping
 		}
 
 		protected override void OnClosing(CancelEventArgs e) {
+			// The device's title-bar ok closes a dialog with OK; a desktop close box leaves None here.
+			if (DialogResult == DialogResult.None) DialogResult = DialogResult.OK;
 			base.OnClosing(e);
 			// Turning the input panel off on close makes input_EnabledChanged dock mainPanel back
 			// to Fill.

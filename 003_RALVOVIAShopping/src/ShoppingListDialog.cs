@@ -102,6 +102,8 @@ namespace RALVOVIA.Shopping
 		{
 			// The base handlers run before the save, so they see the close before any record is
 			// written.
+			// The device's title-bar ok closes a dialog with OK; a desktop close box leaves None here.
+			if (DialogResult == DialogResult.None) DialogResult = DialogResult.OK;
 			base.OnClosing(e);
 
 			this.input.Enabled = false;
@@ -175,8 +177,6 @@ namespace RALVOVIA.Shopping
 				{
 					return;
 				}
-
-				this.mEditedList.Create(ShoppingSession.Database);
 			}
 
 			// enter the product selector
