@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using RALVOVIA.Times.Engine;
-using RALVOVIA.Times.Engine.Database;
 using System.IO;
 using System.Net;
 using System.Xml;
@@ -9,8 +8,6 @@ using RALVOVIA.CoreLib;
 using System.Windows.Forms;
 using System.Web;
 using RALVOVIA.Net.Util;
-using RALVOVIA.Database;
-using RALVOVIA.Database.QueryObjects;
 
 namespace RALVOVIA.Times.Engine
 {
@@ -152,6 +149,10 @@ namespace RALVOVIA.Times.Engine
                                 if (validChannelRead)
                                     break;
                             }
+
+                            // A document with no rss, feed or rdf root is no feed: refused.
+                            if (channel.ChannelType == ChannelType.Unknown)
+                                throw new SyndicationFormatNotSupportedException(channel.ChannelType);
 
                             if (channel.ImageUrl.Length > 0)
                                 channel.Image = ImagesProcessorEngine.AcquireImage(channel.ImageUrl);
