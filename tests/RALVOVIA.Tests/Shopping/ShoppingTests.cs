@@ -148,7 +148,7 @@ namespace RALVOVIA.Tests.Shopping
         }
 
         [Fact]
-        public void ProductWithTwoFormatsShowsItsPurchaseHistoryAndLosesADeletedFormat()
+        public void ProductWithTwoFormatsShowsItsPurchaseHistoryAndDeletesWithItsFormatsAndItems()
         {
             Product milk = NewProduct("Milk", Category.Food, "1 l", 1.10, "6 x 1 l", 6.00);
             Assert.Equal(new[] { "1 l", "6 x 1 l" }, milk.Formats.Select(f => f.Name));
@@ -170,6 +170,12 @@ namespace RALVOVIA.Tests.Shopping
             AnswerMessageBox(DialogResult.Yes);
             Call(dlg, "mniDeleteFormat_Click");
             Assert.Equal(new[] { "6 x 1 l" }, milk.Formats.Select(f => f.Name));
+
+            AnswerMessageBox(DialogResult.Yes);
+            Call(dlg, "mniDelete_Click");
+            Assert.Empty(ShoppingSession.Products);
+            Assert.Empty(ShoppingSession.Database.Records<ShoppingListItem>());
+            Assert.Empty(ShoppingSession.Database.Records<ProductFormat>());
         }
 
         [Fact]
