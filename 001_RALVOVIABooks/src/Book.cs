@@ -106,13 +106,13 @@ namespace RALVOVIA.Books
             }
             // Book bounds come only from Build; children cannot widen them through the union in
             // Fragment.
-            protected set { }
+            set { }
         }
 
         public override Rectangle Rectangle
         {
             get { return mBookRect; }
-            protected set { }
+            set { }
         }
 
         public Rectangle PageRectangle { get { return mPageRect; } }

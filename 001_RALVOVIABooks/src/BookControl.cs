@@ -26,10 +26,13 @@ namespace RALVOVIA.Books
 
 		public BookControl()
 		{
+			// Made first: the navigator makes its handle in its constructor, and Mono puts it
+			// inside this control only if this one already has its own.
+			mWorkGraphics = this.CreateGraphics();
+
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 		
-			mWorkGraphics = this.CreateGraphics();
             mThreadId=Thread.CurrentThread.ManagedThreadId;
 		}
 

@@ -13,7 +13,8 @@ namespace RALVOVIA.Books
     /// </summary>
 	public enum ParagraphAlignment
 	{
-		Left, Center, Justified
+		Left, Center, Justified, Right,
+		Justify = Justified
 	}
 
     /// <summary>
@@ -24,6 +25,10 @@ namespace RALVOVIA.Books
 		/// <summary>
 		/// Flag values, so traits may be combined.
 		/// </summary>
-		None = 0, GluedToPreviousWord = 0x1
+		Normal = 0, Join = 0x1,
+		/// <summary>
+		/// A word that starts a new token: a Normal word, as Word's constructor names it.
+		/// </summary>
+		first = Normal
 	}
 }

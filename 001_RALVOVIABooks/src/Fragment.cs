@@ -51,7 +51,7 @@ namespace RALVOVIA.Books
         public virtual Rectangle Rectangle
         {
             get { return Rectangle.Round(RectangleF); }
-            protected set
+            set
             {
                 RectangleF = new RectangleF(value.X, value.Y, value.Width, value.Height);
             }
@@ -59,7 +59,7 @@ namespace RALVOVIA.Books
         public virtual RectangleF RectangleF
         {
             get { return mRectangleF; }
-            protected set
+            set
             {
                 mRectangleF = value;
                 if (mContainer != null)

@@ -37,12 +37,12 @@ namespace RALVOVIA.Books
 			
 			foreach(string word in parser.Parse())
 			{
-				// A paragraph break closes the pending line; that last line is centered or
-				// left-aligned, never justified.
+				// A paragraph break closes the pending line; that last line keeps the alignment
+				// but is never justified.
 				if(parser.ParagraphStart)
 				{
-					b.WorkingLineAlignment = (alignment == ParagraphAlignment.Center ? 
-						ParagraphAlignment.Center : ParagraphAlignment.Left);
+					b.WorkingLineAlignment = (alignment == ParagraphAlignment.Justified ? 
+						ParagraphAlignment.Left : alignment);
 
 					PlaceWordsOnLine(b);
 
@@ -101,8 +101,8 @@ namespace RALVOVIA.Books
 			}
 
 			// The final line of the text is never justified.
-			b.WorkingLineAlignment = (b.WorkingLineAlignment == ParagraphAlignment.Center ? 
-				ParagraphAlignment.Center : ParagraphAlignment.Left);
+			b.WorkingLineAlignment = (b.WorkingLineAlignment == ParagraphAlignment.Justified ? 
+				ParagraphAlignment.Left : b.WorkingLineAlignment);
 			
 			PlaceWordsOnLine(b);
 			b.Region.CarriageReturn();
@@ -136,6 +136,19 @@ namespace RALVOVIA.Books
 						wrd.RectangleF = r;
 					}
 						
+					break;
+
+				case ParagraphAlignment.Right:
+
+					// The whole free space goes before the first word.
+					foreach(Word wrd in book.WorkingLineWords)
+					{
+						RectangleF	r = wrd.RectangleF;
+
+						r.X += w2;
+						wrd.RectangleF = r;
+					}
+
 					break;
 
 				case ParagraphAlignment.Justified:
