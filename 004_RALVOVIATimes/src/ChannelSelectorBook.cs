@@ -19,13 +19,14 @@ namespace RALVOVIA.Times
 		{
 			get
 			{
-				Fragment fragment = this.FocusFragment;
+				Fragment fragment = this.SelectedFragment;
 				if (fragment == null)
 				{
 					return null;
 				}
 				
-				int id = ((ChannelSelectorFragment)fragment).ChannelId;
+				// What gets selected is the channel's checkbox title, inside its ChannelSelectorFragment.
+				int id = ((ChannelSelectorFragment)fragment.Container).ChannelId;
 
 				return NewsSession.Database.GetRecord<NewsChannel>(id);
 			}

@@ -301,13 +301,13 @@ namespace RALVOVIA.Times {
 				case Engine.FontSize.Smallest:
 				cboFontSizes.SelectedIndex = 0;
 				break;
-				case Engine.FontSize.Small:
+				case Engine.FontSize.Smaller:
 				cboFontSizes.SelectedIndex = 1;
 				break;
-				case Engine.FontSize.Medium:
+				case Engine.FontSize.Normal:
 				cboFontSizes.SelectedIndex = 2;
 				break;
-				case Engine.FontSize.Large:
+				case Engine.FontSize.Bigger:
 				cboFontSizes.SelectedIndex = 3;
 				break;
 				default:
@@ -366,16 +366,16 @@ namespace RALVOVIA.Times {
 				Engine.Options.FontSize = Times.Engine.FontSize.Smallest;
  				break;
 				case 1:
-				Engine.Options.FontSize = Times.Engine.FontSize.Small;
+				Engine.Options.FontSize = Times.Engine.FontSize.Smaller;
  				break;
 				case 2:
-				Engine.Options.FontSize = Times.Engine.FontSize.Medium;
+				Engine.Options.FontSize = Times.Engine.FontSize.Normal;
  				break;
 				case 3:
-				Engine.Options.FontSize = Times.Engine.FontSize.Large;
+				Engine.Options.FontSize = Times.Engine.FontSize.Bigger;
  				break;
 				default:
-				Engine.Options.FontSize = Times.Engine.FontSize.Largest;
+				Engine.Options.FontSize = Times.Engine.FontSize.Biggest;
  				break;				
 			}
 

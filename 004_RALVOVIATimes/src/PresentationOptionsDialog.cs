@@ -24,13 +24,13 @@ namespace RALVOVIA.Times {
       // enum's order.
       cboNewsSortOrder.SelectedIndex = (int)Times.Engine.Options.NewsSortOrder;
       // The default label sits among the cases, but C# matches by value rather than by position.
-      // Medium and any unlisted size select index 2.
+      // Normal and any unlisted size select index 2.
       switch (Times.Engine.Options.FontSize) {
-        case FontSize.ExtraSmall: cboFontSizes.SelectedIndex = 0; break;
-        case FontSize.Small: cboFontSizes.SelectedIndex = 1; break;
+        case FontSize.Smallest: cboFontSizes.SelectedIndex = 0; break;
+        case FontSize.Smaller: cboFontSizes.SelectedIndex = 1; break;
         default: cboFontSizes.SelectedIndex = 2; break;
-        case FontSize.Large: cboFontSizes.SelectedIndex = 3; break;
-        case FontSize.ExtraLarge: cboFontSizes.SelectedIndex = 4; break;
+        case FontSize.Bigger: cboFontSizes.SelectedIndex = 3; break;
+        case FontSize.Biggest: cboFontSizes.SelectedIndex = 4; break;
       }
     }
 
@@ -45,13 +45,13 @@ namespace RALVOVIA.Times {
       Times.Engine.Options.MergeSectionHeadlines = cboHeadlinesLocation.SelectedIndex == 1;
       Times.Engine.Options.NewsSortOrder = (NewsSortOrder)cboNewsSortOrder.SelectedIndex;
       // This mirrors the load mapping. Index 2, and any index outside 0, 1, 3 and 4 (including -1
-      // when nothing is selected), stores Medium.
+      // when nothing is selected), stores Normal.
       switch (cboFontSizes.SelectedIndex) {
-        case 0: Times.Engine.Options.FontSize = FontSize.ExtraSmall; break;
-        case 1: Times.Engine.Options.FontSize = FontSize.Small; break;
-        default: Times.Engine.Options.FontSize = FontSize.Medium; break;
-        case 3: Times.Engine.Options.FontSize = FontSize.Large; break;
-        case 4: Times.Engine.Options.FontSize = FontSize.ExtraLarge; break;
+        case 0: Times.Engine.Options.FontSize = FontSize.Smallest; break;
+        case 1: Times.Engine.Options.FontSize = FontSize.Smaller; break;
+        default: Times.Engine.Options.FontSize = FontSize.Normal; break;
+        case 3: Times.Engine.Options.FontSize = FontSize.Bigger; break;
+        case 4: Times.Engine.Options.FontSize = FontSize.Biggest; break;
       }
     }
 
