@@ -48,8 +48,8 @@ namespace RALVOVIA.Times
             InitializeComponent();
 
             ShowProgressDelegate = new DatabaseInitializationDelegate(ShowProgress);
-            // Runs before any session (Program.2): only the database is opened, at the settings' place.
-            NewsSession.Initialize(Options.Database);
+            // Runs before any session (Program.2): the session is opened here and closed when done.
+            NewsSession.Initialize();
 
             if (operation == Operation.Import)
             {
@@ -66,6 +66,7 @@ namespace RALVOVIA.Times
                 NewsSession.ExportDatabaseAndSettings(ShowProgressDelegate);
             }
 
+            NewsSession.Dispose();
             // The engine reports no progress: the work is done here, which ends the program.
             ShowProgress(1);
         }
