@@ -313,7 +313,8 @@ namespace RALVOVIA.Times
 				mChannel = null;
 				mUrlNeedsValidation = true;
 
-				clipData = Clipboard.GetDataObject();
+				// An empty clipboard gives null under Mono, an empty data object on the device.
+				clipData = Clipboard.GetDataObject() ?? new DataObject();
 
 				if( clipData.GetDataPresent(DataFormats.StringFormat) && ((string)clipData.GetData(typeof(string))).StartsWith("http://") )
 				{
