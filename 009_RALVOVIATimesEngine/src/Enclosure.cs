@@ -57,12 +57,14 @@ namespace RALVOVIA.Times.Engine
 			HttpWebRequest request = null;
 			HttpWebResponse response = null;
 			Stream stream = null;
+			string localFile = null;
+			bool completed = false;
 			try{
 				if( mUrl == string.Empty )
 					return;
 
 				bool fileChanged = false;
-				string localFile = outputFile;
+				localFile = outputFile;
 				if( Path.GetExtension( localFile).Length == 0 )
 					localFile += defaultExtension;
 				
@@ -103,6 +105,7 @@ namespace RALVOVIA.Times.Engine
 						mDownloadedBytes = total;
 					}while( read != 0 );
 				}
+				completed = true;
 
 				if( fileChanged ){
 					mDownloadedBytes = 0;
@@ -119,6 +122,14 @@ namespace RALVOVIA.Times.Engine
 					if( response != null )
 						response.Close();
 				}catch{ ;}
+				// A download that failed or was aborted leaves no partial file behind.
+				if( !completed && localFile != null ){
+					mDownloadedBytes = 0;
+					try{
+						if( File.Exists( localFile ) )
+							File.Delete( localFile );
+					}catch{ ;}
+				}
 			}
 		}
 

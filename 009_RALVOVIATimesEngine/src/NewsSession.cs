@@ -198,14 +198,26 @@ namespace RALVOVIA.Times.Engine
         {
             string fileLocation = Path.GetTempPath() + "RALVOVIA.Times.xml";
 
+            if (progressDel != null)
+                progressDel(0);
+
             OpmlFile.ExportWholeDatabase(fileLocation);
+
+            if (progressDel != null)
+                progressDel(1);
         }
 
         public static void ImportDatabaseAndSettings(DatabaseInitializationDelegate progressDel)
         {
             string fileLocation = Path.GetTempPath() + "RALVOVIA.Times.xml";
 
+            if (progressDel != null)
+                progressDel(0);
+
             OpmlFile.ImportWholeDatabase(fileLocation);
+
+            if (progressDel != null)
+                progressDel(1);
         }
 
         public static RecordList<NewsSection> NewsSections

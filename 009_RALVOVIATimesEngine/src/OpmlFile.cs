@@ -301,6 +301,8 @@ namespace RALVOVIA.Times.Engine
 							e5.SetAttribute("type", "rss");							
 							e5.SetAttribute("description", c.Description);
 							e5.SetAttribute("xmlUrl", c.Url);
+							// Import selects only the channels marked so; all exported ones are.
+							e5.SetAttribute("selected", "true");
 							e4.AppendChild(e5);
 						}
 					}

@@ -91,6 +91,8 @@ namespace RALVOVIA.Tests.Engine
         private readonly HttpListener mListener = new HttpListener();
         public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         public readonly List<string> Requests = new List<string>();
+        /// <summary>Paths sent slowly, 8 KB every 50 ms.</summary>
+        public readonly HashSet<string> Slow = new HashSet<string>();
         public readonly string BaseUrl;
         /// <summary>When set, requests must carry these basic-auth credentials ("user:password").</summary>
         public string Credentials;
@@ -127,6 +129,13 @@ namespace RALVOVIA.Tests.Engine
             {
                 HttpListenerContext c;
                 try { c = mListener.GetContext(); } catch { return; }
+                ThreadPool.QueueUserWorkItem(_ => Answer(c));
+            }
+        }
+
+        private void Answer(HttpListenerContext c)
+        {
+            {
                 string path = c.Request.Url.AbsolutePath.TrimStart('/');
                 byte[] body;
                 lock (Files)
@@ -146,7 +155,15 @@ namespace RALVOVIA.Tests.Engine
                 {
                     c.Response.ContentType = path.EndsWith(".png") ? "image/png" : path.EndsWith(".html") ? "text/html" : "text/xml; charset=utf-8";
                     c.Response.ContentLength64 = body.Length;
-                    c.Response.OutputStream.Write(body, 0, body.Length);
+                    try
+                    {
+                        for (int i = 0; i < body.Length; i += 8192)
+                        {
+                            c.Response.OutputStream.Write(body, i, Math.Min(8192, body.Length - i));
+                            if (Slow.Contains(path)) Thread.Sleep(50);
+                        }
+                    }
+                    catch { }
                 }
                 try { c.Response.Close(); } catch { }
             }

@@ -1,0 +1,261 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Collections.Generic;
+using RALVOVIA.CoreLib;
+using RALVOVIA.Times.Engine;
+using Xunit;
+
+namespace RALVOVIA.Tests.Engine
+{
+    [Collection("NewsSession")]
+    public class EngineJobsTests
+    {
+        private static string Feed(string title, string items)
+        {
+            return @"<?xml version=""1.0""?><rss version=""2.0""><channel><title>" + title + "</title><link>http://127.0.0.1/</link><description>d</description>" + items + "</channel></rss>";
+        }
+
+        private static string Item(string title, string extra = "")
+        {
+            return "<item><title>" + title + "</title><link>http://127.0.0.1/" + title + "</link><guid>" + title + "</guid>" + extra + "</item>";
+        }
+
+        private static byte[] Png()
+        {
+            using (var bmp = new Bitmap(2, 2))
+            using (var ms = new MemoryStream())
+            {
+                bmp.Save(ms, ImageFormat.Png);
+                return ms.ToArray();
+            }
+        }
+
+        [Fact]
+        public void EnclosuresAreDownloadedDeletedAndAborted()
+        {
+            using (new EngineSession())
+            using (var server = new FeedServer())
+            {
+                server.Files["doc.zip"] = new byte[3000];
+                server.Files["big.zip"] = new byte[4000000];
+                server.Slow.Add("big.zip");
+                server.Files["pic.png"] = Png();
+                string items = Item("Doc", "<enclosure url=\"" + server.BaseUrl + "doc.zip\" length=\"3000\" type=\"application/zip\"/>")
+                    + Item("Big", "<enclosure url=\"" + server.BaseUrl + "big.zip\" length=\"4000000\" type=\"application/zip\"/>")
+                    + Item("Pic", "<description>&lt;img src=\"" + server.BaseUrl + "pic.png\"&gt;</description>");
+                NewsChannel channel = NewsReadingTests.AddChannel(server, "feed.rss", Feed("Media", items));
+                var news = NewsSession.Database.Records<News>(News.IDX_CHANNEL_ID, channel.Id).ToDictionary(n => n.Title);
+
+                FileEnclosure doc = null;
+                EngineSession.WaitFor(() => (doc = (FileEnclosure)news["Doc"].Enclosures.Single()).OnlineStatus == DownloadedState.Downloaded);
+                Assert.StartsWith(Options.EnclosuresLocation, doc.FileName);
+                Assert.Equal(3000, new FileInfo(doc.FileName).Length);
+                string docFile = doc.FileName;
+                doc.Delete();
+                Assert.False(File.Exists(docFile));
+                Assert.Empty(news["Doc"].Enclosures);
+
+                FileEnclosure big = (FileEnclosure)news["Big"].Enclosures.Single();
+                string bigFile = Options.EnclosuresLocation + big.Id + ".zip";
+                EngineSession.WaitFor(() => File.Exists(bigFile));
+                NewsSession.ThreadPoolFilesDownload.Abort(big);
+                EngineSession.WaitFor(() => !File.Exists(bigFile));
+                EngineSession.WaitFor(() => NewsSession.Database.GetRecord<FileEnclosure>(big.Id).OnlineStatus == DownloadedState.NotDownloaded);
+
+                EngineSession.WaitFor(() => news["Pic"].FirstImage != null && news["Pic"].FirstImage.Image != null);
+                Assert.Equal(2, news["Pic"].FirstImage.Image.Width);
+            }
+        }
+
+        [Fact]
+        public void BookmarkFollowsItsNews()
+        {
+            using (new EngineSession())
+            using (var server = new FeedServer())
+            {
+                NewsChannel channel = NewsReadingTests.AddChannel(server, "feed.rss", Feed("Marks", Item("Kept")));
+                News news = NewsSession.Database.Records<News>(News.IDX_CHANNEL_ID, channel.Id).Single();
+                news.Bookmarked = 1;
+                Bookmark bookmark = NewsSession.Database.Records<Bookmark>().Single();
+                Assert.Equal("Kept", bookmark.Title);
+                Assert.Equal("Marks", bookmark.OriginalChannelName);
+                bookmark.Note = "read later";
+                bookmark.Update();
+                Assert.Equal("read later", NewsSession.Database.GetRecord<Bookmark>(bookmark.Id).Note);
+
+                news = NewsSession.Database.GetRecord<News>(news.Id);
+                news.Bookmarked = 0;
+                Assert.Empty(NewsSession.Database.Records<Bookmark>());
+
+                // Deleting the bookmark itself clears the news' mark.
+                news.Bookmarked = 1;
+                NewsSession.Database.Records<Bookmark>().Single().Delete();
+                Assert.Equal(0, NewsSession.Database.GetRecord<News>(news.Id).Bookmarked);
+            }
+        }
+
+        private static NewsSection SectionWithChannels(FeedServer server, string title, params string[] paths)
+        {
+            var section = new NewsSection(title);
+            section.Create(NewsSession.Database);
+            foreach (string path in paths)
+                NewsReadingTests.AddChannel(server, path, Feed("Channel " + path, Item("A")), section);
+            return section;
+        }
+
+        private static Dictionary<string, string[]> Subscriptions()
+        {
+            return NewsSession.NewsSections.Where(s => s.ContainsSelectedChannel()).ToDictionary(s => s.Title,
+                s => s.NewsChannels(true).Select(c => c.Url).OrderBy(u => u).ToArray());
+        }
+
+        [Fact]
+        public void OpmlExportThenImportIntoFreshDatabase()
+        {
+            string file = Path.GetTempFileName();
+            Dictionary<string, string[]> exported;
+            using (var server = new FeedServer())
+            {
+                using (new EngineSession())
+                {
+                    SectionWithChannels(server, "World", "a.rss", "b.rss");
+                    SectionWithChannels(server, "Science", "c.rss");
+                    exported = Subscriptions();
+                    OpmlFile.Export(file);
+                }
+                using (new EngineSession())
+                {
+                    Assert.Equal(3, OpmlFile.Import(file, string.Empty, string.Empty));
+                    Assert.Equal(exported, Subscriptions());
+                }
+            }
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void OpmlImportFromUrlWithCredentials()
+        {
+            using (new EngineSession())
+            using (var server = new FeedServer())
+            {
+                server.Put("feed.rss", Feed("Shared", Item("A")));
+                server.Put("subs.opml", "<opml version=\"1.0\"><head><title>Subs</title></head><body><outline text=\"Shared\" xmlUrl=\"" + server.BaseUrl + "feed.rss\"/></body></opml>");
+                server.Credentials = "reader:secret";
+                Assert.Throws<WebException>(() => OpmlFile.Import(server.BaseUrl + "subs.opml", string.Empty, string.Empty));
+                Assert.Equal(1, OpmlFile.Import(server.BaseUrl + "subs.opml", "reader", "secret"));
+                Assert.Contains(NewsSession.Database.Records<NewsChannel>(), c => c.Url == server.BaseUrl + "feed.rss");
+            }
+        }
+
+        /// <summary>Forgets the values Options and the session keep in memory, as a new process would.</summary>
+        private static void ForgetCachedOptions()
+        {
+            foreach (FieldInfo f in typeof(Options).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                if (Nullable.GetUnderlyingType(f.FieldType) != null)
+                    f.SetValue(null, null);
+        }
+
+        [Fact]
+        public void OptionsAreReadBackAfterANewSession()
+        {
+            using (var session = new EngineSession())
+            {
+                Options.ShowBrowsedNews = false;
+                Options.FontSize = FontSize.Biggest;
+                Options.MaxEnclosureSize = 3;
+                ApplicationOptions.ProxyUrl = "127.0.0.1";
+                ApplicationOptions.ProxyPort = 3128;
+                ForgetCachedOptions();
+                session.Restart();
+                Assert.False(Options.ShowBrowsedNews);
+                Assert.Equal(FontSize.Biggest, Options.FontSize);
+                Assert.Equal(3, Options.MaxEnclosureSize);
+                Assert.Equal("127.0.0.1", ApplicationOptions.ProxyUrl);
+                Assert.Equal(3128, ApplicationOptions.ProxyPort);
+            }
+        }
+
+        [Fact]
+        public void ExportThenImportRestoresSectionsChannelsAndSettings()
+        {
+            var progress = new List<float>();
+            Dictionary<string, string[]> exported;
+            using (var server = new FeedServer())
+            {
+                using (new EngineSession())
+                {
+                    SectionWithChannels(server, "World", "a.rss", "b.rss");
+                    Options.ShowNewsAuthors = false;
+                    Options.MaxEnclosureSize = 4;
+                    exported = Subscriptions();
+                    NewsSession.ExportDatabaseAndSettings(progress.Add);
+                    Assert.Equal(1f, progress.Last());
+                }
+                using (new EngineSession())
+                {
+                    Options.ShowNewsAuthors = true;
+                    Options.MaxEnclosureSize = 10;
+                    progress.Clear();
+                    NewsSession.ImportDatabaseAndSettings(progress.Add);
+                    Assert.Equal(1f, progress.Last());
+                    Assert.Equal(exported["World"], Subscriptions()["World"]);
+                    Assert.False(Options.ShowNewsAuthors);
+                    Assert.Equal(4, Options.MaxEnclosureSize);
+                }
+            }
+        }
+
+        [Fact]
+        public void HeaderImagesComeFromTimesDataThroughTheProxy()
+        {
+            using (new EngineSession())
+            using (var proxy = new FeedServer(anyHost: true))
+            {
+                string host = new Uri(Options.TimesDataInternetUrl).Host;
+                foreach (string lang in new[] { "en", "fr" })
+                    foreach (string suffix in new[] { "", "SM", "FP" })
+                        proxy.Files[new Uri(Options.TimesDataInternetUrl).AbsolutePath.TrimStart('/') + lang + "/NEWS" + suffix + ".png"] = Png();
+                ApplicationOptions.UseProxy = true;
+                ApplicationOptions.ProxyUrl = "127.0.0.1";
+                ApplicationOptions.ProxyPort = proxy.Port;
+                NewsSection news = NewsSession.NewsSections.First(s => s.PreConfiguredId == "NEWS");
+                news.EnsureHeaderImagesDownloaded();
+                foreach (string suffix in new[] { "", "SM", "FP" })
+                    Assert.True(File.Exists(Options.BackgroundImagesLocation + "NEWS" + suffix + ".png"));
+                Assert.All(proxy.Requests, r => Assert.StartsWith(host + "/", r));
+
+                // A feed added while the proxy is set goes through it too.
+                proxy.Put("feed.rss", Feed("Proxied", Item("A")));
+                Assert.NotNull(new WebContentPreParser().Parse(news.Id, "http://feeds.example/feed.rss"));
+                Assert.Contains("feeds.example/feed.rss", proxy.Requests);
+            }
+        }
+
+        [Fact]
+        public void JanitorRefreshesOnlyChannelsWhoseTtlIsDue()
+        {
+            using (var session = new EngineSession())
+            using (var server = new FeedServer())
+            {
+                NewsChannel due = NewsReadingTests.AddChannel(server, "due.rss", Feed("Due", Item("A")));
+                NewsChannel fresh = NewsReadingTests.AddChannel(server, "fresh.rss", Feed("Fresh", Item("A")), NewsSession.Database.GetRecord<NewsSection>(due.NewsSectionId));
+                due.LastUpdated = DateTime.Now.AddMinutes(-due.Ttl - 1);
+                due.Update();
+                Options.AllowAutomaticCommunication = true;
+                int freshRequests = server.Requests.Count(r => r.EndsWith("fresh.rss"));
+                DateTime before = DateTime.Now;
+                session.Restart();
+                EngineSession.WaitRefreshed(due.Id, before);
+                Thread.Sleep(1000);
+                Assert.Equal(freshRequests, server.Requests.Count(r => r.EndsWith("fresh.rss")));
+            }
+        }
+    }
+}
+
