@@ -67,8 +67,6 @@ namespace RALVOVIA.Times
             }
 
             NewsSession.Dispose();
-            // The engine reports no progress: the work is done here, which ends the program.
-            ShowProgress(1);
         }
 
         /// <summary>
