@@ -25,7 +25,8 @@ namespace RALVOVIA.Times.Engine
 		public WebContentSyndicationParser( NewsChannel channel )
 		{
 			mChannel = channel;
-			mMaxEnclosureSize = Options.MaxEnclosureSize * 1048576;
+			// In long, then capped: the options' "no limit" is int.MaxValue megabytes.
+			mMaxEnclosureSize = (int)Math.Min( (long)Options.MaxEnclosureSize * 1048576, int.MaxValue );
 		}
 
 		/// <summary>
@@ -131,7 +132,7 @@ namespace RALVOVIA.Times.Engine
 					mImagesEnclosures.Add( record );
 					mTotalBytesToDownloadImages+= record.Length;
 				}else{
-					if( ( mChannel.OverridesRefreshOptions && ( ( mChannel.MaxEnclosureSize * 1048576 ) > record.Length ) ) ||
+					if( ( mChannel.OverridesRefreshOptions && ( ( (long)mChannel.MaxEnclosureSize * 1048576 ) > record.Length ) ) ||
 						(!mChannel.OverridesRefreshOptions && ( mMaxEnclosureSize > record.Length ) )){
 						if( !( record is HyperlinkEnclosure ) ){
 							mFilesEnclosures.Add( record );

@@ -42,6 +42,7 @@ namespace RALVOVIA.Tests.Engine
             using (new EngineSession())
             using (var server = new FeedServer())
             {
+                Options.MaxEnclosureSize = int.MaxValue; // the refresh options' "no limit"
                 server.Files["doc.zip"] = new byte[3000];
                 server.Files["big.zip"] = new byte[4000000];
                 server.Slow.Add("big.zip");

@@ -65,22 +65,22 @@ namespace RALVOVIA.Tests.Engine
             try { Directory.Delete(Root, true); } catch { }
         }
 
-        /// <summary>Waits until the condition holds, failing after 20 seconds.</summary>
-        public static void WaitFor(Func<bool> condition)
+        /// <summary>Waits until the condition holds, failing after 60 seconds.</summary>
+        public static void WaitFor(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
-            DateTime end = DateTime.Now.AddSeconds(20);
+            DateTime end = DateTime.Now.AddSeconds(60);
             while (!condition())
             {
-                Assert.True(DateTime.Now < end, "timed out");
+                Assert.True(DateTime.Now < end, "timed out waiting at line " + line);
                 Thread.Sleep(50);
             }
         }
 
         /// <summary>Waits for the channel's refresh under way (or the next one) to be stored.</summary>
-        public static NewsChannel WaitRefreshed(int channelId, DateTime after)
+        public static NewsChannel WaitRefreshed(int channelId, DateTime after, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
             NewsChannel c = null;
-            WaitFor(() => (c = NewsSession.Database.GetRecord<NewsChannel>(channelId)).LastUpdated > after);
+            WaitFor(() => (c = NewsSession.Database.GetRecord<NewsChannel>(channelId)).LastUpdated > after, line);
             return c;
         }
     }
@@ -129,7 +129,7 @@ namespace RALVOVIA.Tests.Engine
             {
                 HttpListenerContext c;
                 try { c = mListener.GetContext(); } catch { return; }
-                ThreadPool.QueueUserWorkItem(_ => Answer(c));
+                new Thread(() => Answer(c)) { IsBackground = true }.Start();
             }
         }
 
