@@ -21,6 +21,7 @@ namespace RALVOVIA.Tests.Installer
         const string AppPathsKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\CEAPPMGR.EXE";
         readonly string root = Path.Combine(Path.GetTempPath(), "ralvovia-installer-" + Guid.NewGuid().ToString("N"));
         readonly string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CEAPPMGR.log");
+        readonly string registryPath = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
         readonly AppDomain domain;
         readonly Host host;
 
@@ -39,6 +40,7 @@ namespace RALVOVIA.Tests.Installer
         public void Dispose()
         {
             AppDomain.Unload(domain);
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registryPath);
             foreach (string f in Directory.GetFiles(Staging)) File.Delete(f);
             Directory.Delete(root, true);
         }
