@@ -65,22 +65,22 @@ namespace RALVOVIA.Tests.Engine
             try { Directory.Delete(Root, true); } catch { }
         }
 
-        /// <summary>Waits until the condition holds, failing after 20 seconds.</summary>
-        public static void WaitFor(Func<bool> condition)
+        /// <summary>Waits until the condition holds, failing after 60 seconds.</summary>
+        public static void WaitFor(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
-            DateTime end = DateTime.Now.AddSeconds(20);
+            DateTime end = DateTime.Now.AddSeconds(60);
             while (!condition())
             {
-                Assert.True(DateTime.Now < end, "timed out");
+                Assert.True(DateTime.Now < end, "timed out waiting at line " + line);
                 Thread.Sleep(50);
             }
         }
 
         /// <summary>Waits for the channel's refresh under way (or the next one) to be stored.</summary>
-        public static NewsChannel WaitRefreshed(int channelId, DateTime after)
+        public static NewsChannel WaitRefreshed(int channelId, DateTime after, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
             NewsChannel c = null;
-            WaitFor(() => (c = NewsSession.Database.GetRecord<NewsChannel>(channelId)).LastUpdated > after);
+            WaitFor(() => (c = NewsSession.Database.GetRecord<NewsChannel>(channelId)).LastUpdated > after, line);
             return c;
         }
     }
@@ -91,6 +91,8 @@ namespace RALVOVIA.Tests.Engine
         private readonly HttpListener mListener = new HttpListener();
         public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         public readonly List<string> Requests = new List<string>();
+        /// <summary>Paths sent slowly, 8 KB every 50 ms.</summary>
+        public readonly HashSet<string> Slow = new HashSet<string>();
         public readonly string BaseUrl;
         /// <summary>When set, requests must carry these basic-auth credentials ("user:password").</summary>
         public string Credentials;
@@ -127,6 +129,13 @@ namespace RALVOVIA.Tests.Engine
             {
                 HttpListenerContext c;
                 try { c = mListener.GetContext(); } catch { return; }
+                new Thread(() => Answer(c)) { IsBackground = true }.Start();
+            }
+        }
+
+        private void Answer(HttpListenerContext c)
+        {
+            {
                 string path = c.Request.Url.AbsolutePath.TrimStart('/');
                 byte[] body;
                 lock (Files)
@@ -146,7 +155,15 @@ namespace RALVOVIA.Tests.Engine
                 {
                     c.Response.ContentType = path.EndsWith(".png") ? "image/png" : path.EndsWith(".html") ? "text/html" : "text/xml; charset=utf-8";
                     c.Response.ContentLength64 = body.Length;
-                    c.Response.OutputStream.Write(body, 0, body.Length);
+                    try
+                    {
+                        for (int i = 0; i < body.Length; i += 8192)
+                        {
+                            c.Response.OutputStream.Write(body, i, Math.Min(8192, body.Length - i));
+                            if (Slow.Contains(path)) Thread.Sleep(50);
+                        }
+                    }
+                    catch { }
                 }
                 try { c.Response.Close(); } catch { }
             }
