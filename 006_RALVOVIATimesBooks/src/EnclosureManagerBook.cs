@@ -68,6 +68,17 @@ namespace RALVOVIA.Times.Books
         }
 
 
+        /// <summary>
+        /// The book control disposes the book it lets go (its dialog closed, or a new book): the
+        /// book stops following the refreshes, whose progress would reach fragments of media
+        /// deleted since.
+        /// </summary>
+        public override void Dispose()
+        {
+            NewsSession.NewsSectionRefreshed -= new NewsSectionEventDelegate(NewsSession_NewsSectionRefreshed);
+            base.Dispose();
+        }
+
         public void ResetDownloadProgressForSelectedMedia()
         {
             EnclosureManagerFragment frag = this.Book.SelectedFragment as EnclosureManagerFragment;
