@@ -184,6 +184,11 @@ static class TimesDriver
 
         Click(form, "mniFrontPage");
         Report("goto.frontpage", BookOf(control) + ":" + ((FrontPageBook)control.Book).News.Title);
+        int front = ((FrontPageBook)control.Book).News.Id;
+        Click(form, "mniAddRemoveBookmark");
+        Report("frontpage.bookmark.on", Reread(front).Bookmarked);
+        Click(form, "mniAddRemoveBookmark");
+        Report("frontpage.bookmark.off", Reread(front).Bookmarked);
         Click(form, "mniSectionGuide");
         Report("goto.guide", BookOf(control));
         Click(form, "mniAbout");

@@ -212,6 +212,8 @@ namespace RALVOVIA.Tests.Times
             Assert.Equal("True", At("markasread.enabled"));
             Assert.NotEqual("0", At("markasread.before"));
             Assert.Equal("0", At("markasread.after"));
+            Assert.Equal("1", At("frontpage.bookmark.on"));
+            Assert.Equal("0", At("frontpage.bookmark.off"));
             Assert.Equal("1", At("bookmark.on"));
             Assert.Equal("Unbookmark", At("bookmark.menu"));
             Assert.Equal("0", At("bookmark.off"));
