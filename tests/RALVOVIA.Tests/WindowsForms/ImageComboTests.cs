@@ -19,16 +19,24 @@ namespace RALVOVIA.Tests.WindowsForms
         /// the tracker on the form), chooses the entry at index and closes the menu as a tap would.</summary>
         static void ChooseWhenOpen(Control owner, int index)
         {
-            EventHandler idle = null;
-            idle = delegate {
-                object tracker = typeof(Control).GetProperty("ActiveTracker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner.FindForm(), null);
-                if (tracker == null) return;
-                Application.Idle -= idle;
-                Menu menu = (Menu)tracker.GetType().GetField("TopMenu").GetValue(tracker);
-                menu.MenuItems[index].PerformClick();
-                tracker.GetType().GetMethod("Deactivate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tracker, null);
-            };
-            Application.Idle += idle;
+            // Waits off the UI thread and posts the choice, which the menu's own loop dispatches
+            // (Application.Idle does not come while other messages keep arriving).
+            Form form = owner.FindForm();
+            PropertyInfo active = typeof(Control).GetProperty("ActiveTracker", BindingFlags.Instance | BindingFlags.NonPublic);
+            new System.Threading.Thread(delegate () {
+                for (int i = 0; i < 200; i++)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    object tracker = active.GetValue(form, null);
+                    if (tracker == null) continue;
+                    form.BeginInvoke((MethodInvoker)delegate {
+                        Menu menu = (Menu)tracker.GetType().GetField("TopMenu").GetValue(tracker);
+                        menu.MenuItems[index].PerformClick();
+                        tracker.GetType().GetMethod("Deactivate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tracker, null);
+                    });
+                    return;
+                }
+            }) { IsBackground = true }.Start();
         }
 
         [Fact]
