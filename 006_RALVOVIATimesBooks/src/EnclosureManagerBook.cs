@@ -36,7 +36,8 @@ namespace RALVOVIA.Times.Books
             {
                 new Html(this, Resources.NoEnclosures, Fonts.NewsFontGroup, false, ParagraphAlignment.Center);
             }
-            // Subscribes on every build, so each rebuild adds another handler.
+            // Removed first, so a rebuild keeps one handler.
+            NewsSession.NewsSectionRefreshed -= new NewsSectionEventDelegate(NewsSession_NewsSectionRefreshed);
             NewsSession.NewsSectionRefreshed += new NewsSectionEventDelegate(NewsSession_NewsSectionRefreshed);
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using RALVOVIA.Books;
@@ -14,45 +13,36 @@ using Xunit;
 namespace RALVOVIA.Tests.TimesBooks
 {
     /// <summary>
-    /// The one NewspaperControl of the process (it refuses a second), on a window of its own UI
-    /// thread: books lay out on a worker thread that hands invalidations to this thread.
+    /// A window with the NewspaperControl, made on the test's thread, which pumps the messages the
+    /// books' layout threads send it.
     /// </summary>
     internal static class Paper
     {
-        private static Form sForm;
-        private static NewspaperControl sControl;
-
-        /// <summary>Runs the action on the UI thread and rethrows what it threw.</summary>
+        /// <summary>
+        /// Runs the action with a NewspaperControl shown, then closes it. The control is one per
+        /// program run (a second one throws), so its Singleton is cleared for the next test.
+        /// </summary>
         public static void Do(Action<NewspaperControl> action)
         {
-            lock (typeof(Paper))
-                if (sForm == null)
-                {
-                    var ready = new ManualResetEvent(false);
-                    var thread = new Thread(() =>
-                    {
-                        sForm = new Form { ClientSize = new System.Drawing.Size(240, 268) };
-                        sControl = NewspaperControl.Singleton ?? new NewspaperControl();
-                        sControl.Dock = DockStyle.Fill;
-                        sForm.Controls.Add(sControl);
-                        sForm.Load += delegate { ready.Set(); };
-                        Application.Run(sForm);
-                    });
-                    thread.SetApartmentState(ApartmentState.STA);
-                    thread.IsBackground = true;
-                    thread.Start();
-                    ready.WaitOne();
-                }
-            Exception error = null;
-            sForm.Invoke((MethodInvoker)delegate
+            using (var form = new Form { ClientSize = new System.Drawing.Size(240, 268) })
             {
-                try { action(sControl); }
-                catch (Exception e) { error = e; }
-            });
-            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+                try
+                {
+                    var control = new NewspaperControl { Dock = DockStyle.Fill };
+                    form.Controls.Add(control);
+                    form.Show();
+                    Application.DoEvents();
+                    action(control);
+                    if (control.Book != null) Built(control);
+                }
+                finally
+                {
+                    typeof(NewspaperControl).GetField("mSingleton", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                }
+            }
         }
 
-        /// <summary>Waits (pumping the UI thread) until the shown book is laid out.</summary>
+        /// <summary>Waits (pumping messages) until the shown book is laid out.</summary>
         public static Book Built(NewspaperControl control)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
@@ -126,7 +116,6 @@ namespace RALVOVIA.Tests.TimesBooks
         {
             Options.ShowBrowsedNews = true;
             Options.MergeSectionHeadlines = false;
-            Paper.Do(c => c.Book = null);
             Globals.ResetSortedSections();
             mServer.Dispose();
             mSession.Dispose();
