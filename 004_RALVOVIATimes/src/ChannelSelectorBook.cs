@@ -1,7 +1,8 @@
 using System.Drawing;
 using System.Windows.Forms;
 using RALVOVIA.Books;
-using RALVOVIA.NewsAgent.NewsEngine;
+using RALVOVIA.Times.Books;
+using RALVOVIA.Times.Engine;
 
 namespace RALVOVIA.Times
 {
@@ -18,15 +19,16 @@ namespace RALVOVIA.Times
 		{
 			get
 			{
-				Fragment fragment = this.FocusFragment;
+				Fragment fragment = this.SelectedFragment;
 				if (fragment == null)
 				{
 					return null;
 				}
 				
-				int id = ((ChannelSelectorFragment)fragment).ChannelId;
+				// What gets selected is the channel's checkbox title, inside its ChannelSelectorFragment.
+				int id = ((ChannelSelectorFragment)fragment.Container).ChannelId;
 
-				return Globals.Database.GetRecord<NewsChannel>(id);
+				return NewsSession.Database.GetRecord<NewsChannel>(id);
 			}
 		}
 

@@ -48,6 +48,8 @@ namespace RALVOVIA.Times
             InitializeComponent();
 
             ShowProgressDelegate = new DatabaseInitializationDelegate(ShowProgress);
+            // Runs before any session (Program.2): the session is opened here and closed when done.
+            NewsSession.Initialize();
 
             if (operation == Operation.Import)
             {
@@ -63,6 +65,8 @@ namespace RALVOVIA.Times
 
                 NewsSession.ExportDatabaseAndSettings(ShowProgressDelegate);
             }
+
+            NewsSession.Dispose();
         }
 
         /// <summary>
