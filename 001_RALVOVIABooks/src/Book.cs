@@ -281,11 +281,12 @@ namespace RALVOVIA.Books
             {
                 Build();
                 Trim();
+                // Cleared before the snap below, so a page set after it is snapped by the caller.
+                mBuildThread = null;
                 // Snaps back to the last page when the page number went past the end, and also for
                 // a one-page book.
                 if (PageNumber > PageQuantity - 1 || PageQuantity == 1)
                     PageNumber = PageQuantity - 1;
-                mBuildThread = null;
             }
             catch (Exception)
             {

@@ -368,6 +368,9 @@ namespace RALVOVIA.Books
 					// Set after the book is assigned, so the new book has already been built for
 					// ContentsRect.
 					this.Book.PageNumber = 99999999;
+					// A layout that already ended won't snap the page back to its last one.
+					if (!this.Book.Building)
+						this.Book.PageNumber = this.Book.PageQuantity - 1;
 				}
 			}
 		}

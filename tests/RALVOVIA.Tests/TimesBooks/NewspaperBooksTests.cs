@@ -198,13 +198,18 @@ namespace RALVOVIA.Tests.TimesBooks
                 }
                 Assert.Equal(new[] { "front", "guide", "section Alpha", "channel a1", "channel a2", "section Beta", "channel b1", "about" }, walked);
 
-                // Back through PreviousBook, what the control shows on Left from a book's first
-                // page (the Left key itself can stall: see the README).
+                // Left from each book's first page shows the previous book at its last page.
                 var back = new List<string> { Describe(book) };
                 while (!(book is FrontPageBook))
                 {
                     Assert.True(back.Count < 20);
-                    book = Paper.Show(c, ((SeriesBook)book).PreviousBook);
+                    for (int presses = 0; c.Book == book; presses++)
+                    {
+                        Assert.True(presses < 10);
+                        Paper.Key(c, Keys.Left);
+                    }
+                    book = c.Book;
+                    Assert.Equal(book.PageQuantity - 1, book.PageNumber);
                     back.Add(Describe(book));
                 }
                 walked.Reverse();
