@@ -23,6 +23,9 @@ namespace RALVOVIA.Tests.Shopping
         static readonly string dataFolder = Path.Combine(Path.GetTempPath(), "ralvovia-shopping-" + Guid.NewGuid().ToString("N"));
         const string RegKey = @"Software\Ixtemex\Shopping";
         CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        // Threads started here (the database's janitor) take no copy of the culture change: a thread aborted
+        // while it takes on such a context ends the run (FailFast in the AsyncLocal change notification).
+        AsyncFlowControl noFlow = ExecutionContext.SuppressFlow();
         List<Form> forms = new List<Form>();
         Exception failure;
 
@@ -42,6 +45,7 @@ namespace RALVOVIA.Tests.Shopping
         {
             foreach (Form f in forms) f.Dispose();
             Thread.CurrentThread.CurrentCulture = culture;
+            noFlow.Undo();
         }
 
         static T F<T>(object o, string name)

@@ -30,6 +30,9 @@ namespace RALVOVIA.Tests.WindowsForms
         Grid grid = new Grid();
         List<Row> rows = new List<Row>();
         CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        // Threads started here (the database's janitor) take no copy of the culture change: a thread aborted
+        // while it takes on such a context ends the run (FailFast in the AsyncLocal change notification).
+        AsyncFlowControl noFlow = ExecutionContext.SuppressFlow();
 
         public GridTests()
         {
@@ -52,6 +55,7 @@ namespace RALVOVIA.Tests.WindowsForms
         {
             form.Dispose();
             Thread.CurrentThread.CurrentCulture = culture;
+            noFlow.Undo();
         }
 
         Point Cell(int line, int col) { Rectangle r = grid.CellRectangle(line, col); return new Point(r.X + r.Width / 2, r.Y + r.Height / 2); }
