@@ -7,7 +7,7 @@ using System.Threading;
 namespace RALVOVIA.Books
 {
     /// <summary>
-    /// Root fragment: owns the page geometry, the selection and the background layout thread, and
+    /// Root fragment: owns the page geometry, the selection and the layout, and
     /// maps book coordinates to the current screen page.
     /// </summary>
     public abstract class Book : MultiFragment
@@ -202,7 +202,7 @@ namespace RALVOVIA.Books
 
         public override void Invalidate()
         {
-            // Resets the wait cursor that the layout thread may have set.
+            // Resets the wait cursor that the layout may have set.
             Cursor.Current = null;
             if (OnInvalidate != null)
                 OnInvalidate(mBookRect);
@@ -237,7 +237,8 @@ namespace RALVOVIA.Books
             Build(mBookRect, mGraphicsForMeasurements);
         }
 
-        // Need an asynchronous Build because it can take a long time.
+        // Lays the book out on the calling (UI) thread: under Mono, libgdiplus measures and draws text
+        // through Pango, which is not thread-safe, so no text may be measured on another thread.
         public void Build(Rectangle bookRect, Graphics graphicsForMeasurements)
         {
             try
@@ -269,9 +270,7 @@ namespace RALVOVIA.Books
                 }
                 Fragments.Clear();
                 mPageNumber = 0;
-                mBuildThread = new Thread(new ThreadStart(BuildThread));
-                mBuildThread.Priority = ThreadPriority.Normal;
-                mBuildThread.Start();
+                BuildThread();
             }
             catch
             { 
@@ -280,7 +279,7 @@ namespace RALVOVIA.Books
 
         private void BuildThread()
         {
-            // Set on the layout thread; Invalidate resets it.
+            // Invalidate resets it.
             Cursor.Current = Cursors.WaitCursor;
             try
             {

@@ -23,15 +23,6 @@ namespace RALVOVIA.Tests.Books
             protected override void Build() { new Html(this, html, font, false, alignment); }
         }
 
-        /// <summary>Layout runs on the book's own thread: waits for it, letting the UI thread
-        /// run what the layout asks of it.</summary>
-        static void WaitBuilt(Book book)
-        {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            do Application.DoEvents(); while (book.Building && DateTime.Now < end);
-            Assert.False(book.Building);
-        }
-
         static List<Word> LaidOut(string html, ParagraphAlignment alignment, int width)
         {
             Book book = new HtmlBook(html, alignment);
@@ -39,7 +30,6 @@ namespace RALVOVIA.Tests.Books
             using (Graphics g = Graphics.FromImage(bmp))
             {
                 book.Build(new Rectangle(0, 0, width, 400), g);
-                WaitBuilt(book);
             }
             List<Word> words = new List<Word>();
             book.ScanSubfragments(f => { if (f is Word) words.Add((Word)f); return true; });
@@ -57,7 +47,6 @@ namespace RALVOVIA.Tests.Books
                 form.Show();
                 control.IconbarVisible = true;
                 control.Book = new HtmlBook(string.Concat(Enumerable.Repeat(para, 12)), ParagraphAlignment.Justified);
-                WaitBuilt(control.Book);
                 Book book = control.Book;
                 Assert.True(book.PageQuantity > 1);
                 bool hasLink = !book.ScanSubfragments(f => !(f is Hyperlink));

@@ -110,7 +110,7 @@ static class TimesDriver
         }
     }
 
-    // The name of the book shown, once its layout thread is done.
+    // The name of the book shown.
     // A second timer: a timer does not tick again while its own handler runs, and message boxes
     // open inside the first one's clicks.
     static void CloseMessageBox(object sender, EventArgs e)
@@ -127,11 +127,6 @@ static class TimesDriver
 
     static string BookOf(NewspaperControl control)
     {
-        for (int wait = 0; wait < 100 && control.Book.Building; wait++)
-        {
-            Application.DoEvents();
-            System.Threading.Thread.Sleep(50);
-        }
         return control.Book.GetType().Name;
     }
 

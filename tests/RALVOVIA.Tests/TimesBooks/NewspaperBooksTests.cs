@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using RALVOVIA.Books;
 using RALVOVIA.Tests.Engine;
@@ -42,16 +41,9 @@ namespace RALVOVIA.Tests.TimesBooks
             }
         }
 
-        /// <summary>Waits (pumping messages) until the shown book is laid out.</summary>
+        /// <summary>The shown book, laid out when it was set; pumps its paint messages.</summary>
         public static Book Built(NewspaperControl control)
         {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            while (control.Book.Building)
-            {
-                Assert.True(DateTime.Now < end, "book layout timed out");
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
             Application.DoEvents();
             return control.Book;
         }
@@ -266,7 +258,6 @@ namespace RALVOVIA.Tests.TimesBooks
 
                 var marks = new BookmarksBook();
                 marks.Build(c.ClientRectangle, c.CreateGraphics());
-                while (marks.Building) Thread.Sleep(10);
                 Assert.Equal("A2", Paper.All<BookmarkFragment>(marks).Single().Bookmark.Title);
 
                 a2.Bookmarked = false;

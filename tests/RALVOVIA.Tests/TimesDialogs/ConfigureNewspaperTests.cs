@@ -39,7 +39,6 @@ namespace RALVOVIA.Tests.TimesDialogs
         /// <summary>Selects the section's one channel, as a tap on its title does.</summary>
         static void SelectChannel(EditSectionDialog e)
         {
-            Ui.WaitFor(() => Ui.Built(e, "bookControl1"));
             Book book = Ui.Get<BookControl>(e, "bookControl1").Book;
             ((MultiFragment)book.Fragments.OfType<ChannelSelectorFragment>().Single()).Fragments[0].Select();
         }

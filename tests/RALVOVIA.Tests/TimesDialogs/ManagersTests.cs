@@ -97,7 +97,6 @@ namespace RALVOVIA.Tests.TimesDialogs
                         Assert.Equal(3000, new FileInfo(file).Length);
                         // The book rebuilt by the delete lists the media no more.
                         Ui.Click(m, "mniDelete_Click");
-                        Ui.WaitFor(() => Ui.Built(m, "BookControl1"));
                         Assert.Empty(BookOf(m, "BookControl1").Fragments.OfType<EnclosureManagerFragment>());
                         Ui.Click(m, "mnuDone_Click");
                     }, m => Ui.Built(m, "BookControl1")).Answer(DialogResult.Yes);

@@ -43,11 +43,11 @@ namespace RALVOVIA.Tests.TimesDialogs
             return new System.Resources.ResourceManager("RALVOVIA.Times.Resources", typeof(RALVOVIA.Times.DatabaseExportImport).Assembly).GetString(key);
         }
 
-        /// <summary>True once the book control's book is laid out.</summary>
+        /// <summary>True once the book control shows a book with contents.</summary>
         public static bool Built(object dialog, string bookControl)
         {
             RALVOVIA.Books.Book b = Get<RALVOVIA.Books.BookControl>(dialog, bookControl).Book;
-            return b != null && !b.Building && b.Fragments.Count > 0;
+            return b != null && b.Fragments.Count > 0;
         }
 
         /// <summary>Answers the next message box, keeping its text in Messages.</summary>
