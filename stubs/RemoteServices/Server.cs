@@ -24,7 +24,7 @@ namespace RemoteServices
         public Server(int port, string dataFolder)
         {
             DataFolder = Path.GetFullPath(dataFolder);
-            licences = new Licences(Path.Combine(DataFolder, "licences.txt"));
+            licences = new Licences();
             syndic8 = new Syndic8(Path.Combine(DataFolder, "feeds.txt"));
             // Mono's listener only takes a proxy-form request whose host matches a prefix, so the prefix is the
             // wildcard one (it listens on every interface); Answer serves callers on this machine only.

@@ -95,7 +95,7 @@ namespace RALVOVIA.Tests.RemoteServices
         }
 
         [Fact]
-        public void LicenceActivationIsRefused()
+        public void LicenceQueryAnswersAnExpiredTrialAndActivationIsRefused()
         {
             // NewsSession checks the licence once a run: a fresh AppDomain gives it a run of its own. Mono's
             // registry keeps a copy of each key per AppDomain: this one's goes to disk first.
@@ -108,7 +108,11 @@ namespace RALVOVIA.Tests.RemoteServices
                 string[] answer = licence.Activate(port, "reader@example.com");
                 Assert.Equal("NotActivated", answer[0]);
                 Assert.Equal("NotActivated", answer[1]);
-                Assert.Contains("\t" + answer[2] + "\t", File.ReadAllText(Path.Combine(data, "licences.txt")));
+                Assert.NotEqual(Guid.Empty, new Guid(answer[2]));
+                // The new licence's query: no trial day left, the engine says the evaluation expired.
+                Assert.Equal(new DateTime(0), new DateTime(long.Parse(answer[3])));
+                Assert.Equal(new System.Resources.ResourceManager("RALVOVIA.Times.Engine.Properties.Resources", typeof(NewsSession).Assembly)
+                    .GetString("LicenseProblemEvaluationPeriodExpired"), answer[4]);
             }
             finally
             {
@@ -123,7 +127,8 @@ namespace RALVOVIA.Tests.RemoteServices
 
             /// <summary>
             /// Activates as the activation dialog does, from a first run's state (no licence yet); answers the
-            /// reply, Options.ActivationStatus and the licence guid, and puts the licence values back.
+            /// reply, Options.ActivationStatus, the licence guid, the trial start's ticks and the licence
+            /// check's message, and puts the licence values back.
             /// </summary>
             public string[] Activate(int port, string email)
             {
@@ -137,8 +142,12 @@ namespace RALVOVIA.Tests.RemoteServices
                 try
                 {
                     UseDefaultProxy(port);
-                    ActivationStatus answer = NewsSession.ActivateLicense(email);
-                    return new[] { answer.ToString(), Options.ActivationStatus.ToString(), Options.ActivationGuid.ToString() };
+                    using (var ui = new RALVOVIA.Tests.TimesDialogs.Ui().Answer(System.Windows.Forms.DialogResult.OK))
+                    {
+                        ActivationStatus answer = NewsSession.ActivateLicense(email);
+                        return new[] { answer.ToString(), Options.ActivationStatus.ToString(), Options.ActivationGuid.ToString(),
+                            Options.TrialStartDate.Ticks.ToString(), string.Join("|", ui.Messages) };
+                    }
                 }
                 finally
                 {
