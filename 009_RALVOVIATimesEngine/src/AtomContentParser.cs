@@ -158,9 +158,8 @@ namespace RALVOVIA.Times.Engine
             bool processedNews = true;
             
 
-            // Once processedNews turns false, the loop stops at the next read, so the rest of the
-            // entry's nodes are left for the caller's loop.
-            while (reader.Read() && processedNews != false)
+            // A known entry (processedNews false) is still read to its end tag; it is not saved below.
+            while (reader.Read())
             {
                 if (reader.NodeType == XmlNodeType.EndElement && reader.Name.ToLower() == "entry")
                     break;

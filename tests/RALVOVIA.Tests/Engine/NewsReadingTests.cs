@@ -18,6 +18,15 @@ namespace RALVOVIA.Tests.Engine
             return string.Format(Rss, string.Concat(titles.Select(t => string.Format(RssItem, t))));
         }
 
+        private const string Atom = @"<?xml version=""1.0"" encoding=""utf-8""?><feed xmlns=""http://www.w3.org/2005/Atom""><title>Atom Channel</title><updated>2003-12-13T18:30:02Z</updated>
+{0}</feed>";
+        private const string AtomEntry = @"<entry><title>{0}</title><id>urn:{0}</id><updated>2003-06-10T04:00:00Z</updated><link href=""http://127.0.0.1/{0}""/><summary>about {0}</summary></entry>";
+
+        private static string AtomFeed(params string[] titles)
+        {
+            return string.Format(Atom, string.Concat(titles.Select(t => string.Format(AtomEntry, t))));
+        }
+
         private static string Feed(string format)
         {
             switch (format)
@@ -106,15 +115,18 @@ namespace RALVOVIA.Tests.Engine
             }
         }
 
-        [Fact]
-        public void SecondRefreshAddsOnlyNewItems()
+        [Theory]
+        [InlineData("rss")]
+        [InlineData("atom")]
+        public void SecondRefreshAddsOnlyNewItems(string format)
         {
+            Func<string[], string> feed = format == "rss" ? (Func<string[], string>)RssFeed : AtomFeed;
             using (new EngineSession())
             using (var server = new FeedServer())
             {
-                NewsChannel channel = AddChannel(server, "feed.rss", RssFeed("First", "Second"));
+                NewsChannel channel = AddChannel(server, "feed." + format, feed(new[] { "First", "Second" }));
                 int firstId = NewsOf(channel).First(n => n.Title == "First").Id;
-                server.Put("feed.rss", RssFeed("Third", "First", "Second"));
+                server.Put("feed." + format, feed(new[] { "Third", "First", "Second" }));
                 DateTime before = DateTime.Now;
                 channel.Refresh();
                 channel = EngineSession.WaitRefreshed(channel.Id, before);
