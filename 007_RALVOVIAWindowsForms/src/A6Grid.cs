@@ -198,7 +198,8 @@ namespace RALVOVIA.Windows.Forms {
             int total = 0;
             A6GridColumn last = null;
             foreach (A6GridColumn gc in columns) {
-                if (!gc.Visible) continue;
+                // A hidden column takes no pixels in the header hit test and CellRectangle.
+                if (!gc.Visible) { gc.InternalWidth = 0; continue; }
                 gc.InternalWidth = (int)(gc.Width > 1 ? gc.Width : factor * gc.Width);
                 total += gc.InternalWidth;
                 if (gc.Width < 1 && last == null) last = gc;

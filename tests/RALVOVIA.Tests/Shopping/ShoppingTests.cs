@@ -194,6 +194,10 @@ namespace RALVOVIA.Tests.Shopping
 
             F<A6CheckBox>(form, "chkShowCompleted").Checked = false;
             Assert.Equal(new[] { "Zoo", "Alpha" }.OrderBy(n => n), grid.List.Cast<ShoppingList>().Select(l => l.Name).OrderBy(n => n));
+            // A tap on the first header shown, Date, sorts by it and not by the hidden Completed column.
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
+            Assert.Equal(1, Options.ShoppingListsSortColumn);
             F<A6CheckBox>(form, "chkShowCompleted").Checked = true;
             Assert.Equal(3, grid.List.Count);
 
