@@ -59,7 +59,7 @@ namespace RALVOVIA.Shopping
             // The product is created in the database before editing so that new formats have an
             // existing product to belong to; OnClosing removes it again on Cancel.
             if (mProduct.IsNew) mProduct.Create(ShoppingSession.Database);
-            txtName.Text = mProduct.IsNew ? Properties.Resources.Untitled : mProduct.Name;
+            txtName.Text = mProductWasNew ? Properties.Resources.Untitled : mProduct.Name;
             notes.Text = mProduct.Note;
             // Read mProductWasNew here because Create has just been called on a new product.
             category.Category = mProductWasNew ? Options.CategoryForNewProduct : mProduct.Category; // new products have the category used in the previous new product (most of the time last new product was created in the current category wich should be the one selected)

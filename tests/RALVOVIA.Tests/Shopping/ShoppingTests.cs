@@ -254,9 +254,11 @@ namespace RALVOVIA.Tests.Shopping
             Assert.Equal("Milk", ((Product)grid.List.Cast<Product>().Single()).Name);
 
             F<TextBox>(form, "txtSearch").Text = "";
-            WhenShown(f => f is ProductDialog, f => { F<TextBox>(f, "txtName").Text = "Eggs"; F<CategoryCombo>(f, "category").Category = Category.Food; f.Close(); });
+            string shownName = null;
+            WhenShown(f => f is ProductDialog, f => { shownName = F<TextBox>(f, "txtName").Text; F<TextBox>(f, "txtName").Text = "Eggs"; F<CategoryCombo>(f, "category").Category = Category.Food; f.Close(); });
             Call(form, "mnuNew_Click");
             Assert.Null(failure);
+            Assert.Equal("Untitled", shownName);
             Assert.Equal(new[] { "Eggs", "Milk", "Mints" }, grid.List.Cast<Product>().Select(p => p.Name));
         }
 
