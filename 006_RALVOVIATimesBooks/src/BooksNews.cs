@@ -61,7 +61,7 @@ namespace RALVOVIA.Times.Books
             }
                     
             new NewsTitleFragment(this, news, Fonts.NewsTitleFontGroup);
-            new NewsDateAuthorFragment(this, news.PubDate, news.Author, ParagraphAlignment.Left);
+            new NewsDateAuthorFragment(this, news.PubDate, Options.ShowNewsAuthors ? news.Author : "", ParagraphAlignment.Left);
             new Html(this, news.Description, Fonts.NewsFontGroup);
 
             List<Enclosure> enclosures = news.Enclosures;

@@ -74,7 +74,7 @@ namespace RALVOVIA.Tests.TimesBooks
     public class NewspaperBooksTests : IDisposable
     {
         private const string Rss = @"<?xml version=""1.0""?><rss version=""2.0""><channel><title>{0}</title><link>http://127.0.0.1/</link><description>d</description>{1}</channel></rss>";
-        private const string Item = @"<item><title>{0}</title><link>http://127.0.0.1/{0}</link><description>about {0}</description><guid>{0}</guid><pubDate>{1:R}</pubDate></item>";
+        private const string Item = @"<item><title>{0}</title><link>http://127.0.0.1/{0}</link><description>about {0}</description><guid>{0}</guid><pubDate>{1:R}</pubDate><author>Ann</author></item>";
 
         private readonly EngineSession mSession = new EngineSession();
         private readonly FeedServer mServer = new FeedServer();
@@ -108,6 +108,7 @@ namespace RALVOVIA.Tests.TimesBooks
         {
             Options.ShowBrowsedNews = true;
             Options.MergeSectionHeadlines = false;
+            Options.ShowNewsAuthors = true;
             Globals.ResetSortedSections();
             mServer.Dispose();
             mSession.Dispose();
@@ -163,8 +164,14 @@ namespace RALVOVIA.Tests.TimesBooks
                 Assert.Equal(new[] { mAlpha1.Id, mAlpha2.Id }, Paper.All<ChannelHeadlines>(section).Select(h => h.ChannelId));
                 Assert.Equal(new[] { "A1", "A2", "A3" }, Titles(Paper.All<NewsHeadline>(section).Select(h => h.News)));
 
+                Options.ShowNewsAuthors = true;
                 var channel = Paper.Show(c, new ChannelBook(mAlpha1.Id));
                 Assert.Equal(new[] { "A1", "A2" }, Titles(Paper.All<NewsFragment>(channel).Select(f => f.News)));
+                // The date line names the author only while the option is on.
+                Func<Book, bool> authored = b => Paper.All<NewsDateAuthorFragment>(b).Any(d => Paper.All<Word>(d).Any(w => w.ToString().Contains("Ann")));
+                Assert.True(authored(channel));
+                Options.ShowNewsAuthors = false;
+                Assert.False(authored(Paper.Show(c, new ChannelBook(mAlpha1.Id))));
             });
         }
 
