@@ -54,9 +54,7 @@ namespace RALVOVIA.Times.Engine
 		/// </summary>
 		public void Activate(){
 			try{
-				System.Diagnostics.Process p = new System.Diagnostics.Process();            
-				p.StartInfo = new System.Diagnostics.ProcessStartInfo( FileName, string.Empty );
-				p.Start();
+				RALVOVIA.Net.Util.NetUtil.StartHyperlink( FileName );
 			}catch{
 				MessageBox.Show(
 					Resources.EnclosureStartProblem,

@@ -7,9 +7,11 @@ namespace RALVOVIA.Net.Util
 {
     public static class NetUtil
     {
-        /// <summary>Opens the link with the desktop's URL handler.</summary>
+        /// <summary>Opens the link, or a file (its device path's backslashes made the desktop's slashes), with the desktop's opener.</summary>
         public static void StartHyperlink(string url)
         {
+            if (url.IndexOf("://") < 0)
+                url = url.Replace('\\', '/');
             Process.Start(new ProcessStartInfo("xdg-open", "\"" + url + "\"") { UseShellExecute = false });
         }
 

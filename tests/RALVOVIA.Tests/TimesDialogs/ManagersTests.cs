@@ -71,9 +71,15 @@ namespace RALVOVIA.Tests.TimesDialogs
         }
 
         [Fact]
-        public void MediaIsDownloadedAndDeleted()
+        public void MediaIsDownloadedOpenedAndDeleted()
         {
             int maxSize = Options.MaxEnclosureSize;
+            // The desktop's opener: an xdg-open first on PATH that writes the path it is given.
+            string bin = Path.Combine(Path.GetTempPath(), "opener-" + Guid.NewGuid().ToString("N")), path = Environment.GetEnvironmentVariable("PATH");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"" + Path.Combine(bin, "opened.txt") + "\"\n");
+            Process.Start("chmod", "+x \"" + Path.Combine(bin, "xdg-open") + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
             using (new EngineSession())
             using (var server = new FeedServer())
             using (var ui = new Ui())
@@ -95,6 +101,9 @@ namespace RALVOVIA.Tests.TimesDialogs
                         Ui.WaitFor(() => NewsSession.Database.GetRecord<FileEnclosure>(media.Id).OnlineStatus == DownloadedState.Downloaded);
                         file = NewsSession.Database.GetRecord<FileEnclosure>(media.Id).FileName;
                         Assert.Equal(3000, new FileInfo(file).Length);
+                        Ui.Click(m, "mnuActivate_Click");
+                        Ui.WaitFor(() => File.Exists(Path.Combine(bin, "opened.txt")));
+                        Assert.Equal(file.Replace('\\', '/'), File.ReadAllText(Path.Combine(bin, "opened.txt")).Trim());
                         // The book rebuilt by the delete lists the media no more.
                         Ui.Click(m, "mniDelete_Click");
                         Assert.Empty(BookOf(m, "BookControl1").Fragments.OfType<EnclosureManagerFragment>());
@@ -110,6 +119,7 @@ namespace RALVOVIA.Tests.TimesDialogs
                 finally
                 {
                     Options.MaxEnclosureSize = maxSize;
+                    Environment.SetEnvironmentVariable("PATH", path);
                 }
             }
         }

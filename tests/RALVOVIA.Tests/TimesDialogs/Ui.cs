@@ -71,7 +71,7 @@ namespace RALVOVIA.Tests.TimesDialogs
 
         void Step()
         {
-            if (steps.Count == 0 || posted)
+            if ((steps.Count == 0 && failure == null) || posted)
                 return;
             if (failure == null && DateTime.Now - progress > TimeSpan.FromSeconds(30))
                 failure = new TimeoutException("no form for step " + (taken + 1));
