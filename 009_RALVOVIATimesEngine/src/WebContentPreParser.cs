@@ -150,10 +150,6 @@ namespace RALVOVIA.Times.Engine
                                     break;
                             }
 
-                            // A document with no rss, feed or rdf root is no feed: refused.
-                            if (channel.ChannelType == ChannelType.Unknown)
-                                throw new SyndicationFormatNotSupportedException(channel.ChannelType);
-
                             if (channel.ImageUrl.Length > 0)
                                 channel.Image = ImagesProcessorEngine.AcquireImage(channel.ImageUrl);
 

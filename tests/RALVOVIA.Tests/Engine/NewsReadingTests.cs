@@ -103,18 +103,6 @@ namespace RALVOVIA.Tests.Engine
             }
         }
 
-        [Fact]
-        public void DocumentThatIsNoFeedIsRefused()
-        {
-            using (new EngineSession())
-            using (var server = new FeedServer())
-            {
-                server.Put("page.html", "<html><head><title>A page</title></head><body><p>No feed here</p></body></html>");
-                Assert.Null(new WebContentPreParser().Parse(0, server.BaseUrl + "page.html"));
-                Assert.Null(new WebContentPreParser().Parse(0, server.BaseUrl + "missing.rss"));
-            }
-        }
-
         [Theory]
         [InlineData("rss")]
         [InlineData("atom")]

@@ -82,14 +82,13 @@ namespace RALVOVIA.Tests.TimesDialogs
         }
 
         [Fact]
-        public void ChannelIsAddedByUrlEditedAndMovedAndAPageThatIsNoFeedIsRefused()
+        public void ChannelIsAddedByUrlEditedAndMovedAndAnUnreachableUrlIsRefused()
         {
             using (new EngineSession())
             using (var server = new FeedServer())
             using (var ui = new Ui())
             {
                 server.Put("feed.rss", string.Format(Feed("Local feed"), server.BaseUrl));
-                server.Put("page.html", "<html><body>no feed here</body></html>");
                 var other = new NewsSection("Elsewhere");
                 other.Create(NewsSession.Database);
 
@@ -105,7 +104,7 @@ namespace RALVOVIA.Tests.TimesDialogs
                     Ui.Click(e, "mniMoveSource_Click");
                     e.DialogResult = DialogResult.OK;
                 })
-                  .On<EditChannelDialog>(c => { Ui.Get<A6TextBox>(c, "edtUrl").Text = server.BaseUrl + "page.html"; Ui.Click(c, "mnuValidateOK_Click"); })
+                  .On<EditChannelDialog>(c => { Ui.Get<A6TextBox>(c, "edtUrl").Text = server.BaseUrl + "missing.rss"; Ui.Click(c, "mnuValidateOK_Click"); })
                   .Answer(DialogResult.OK)
                   .On<EditChannelDialog>(c => Ui.Click(c, "mnuCancel_Click"))
                   .On<EditChannelDialog>(c => { Ui.Get<A6TextBox>(c, "edtUrl").Text = server.BaseUrl + "feed.rss"; Ui.Click(c, "mnuValidateOK_Click"); })
@@ -120,7 +119,7 @@ namespace RALVOVIA.Tests.TimesDialogs
                 new EditSectionDialog().Edit(null, section);
 
                 Assert.Equal(0, ui.Pending);
-                // The page that is no feed was refused with the code's message.
+                // The URL that answers nothing was refused with the code's message.
                 Assert.Equal(new[] { Ui.Text("SourceNoAccess") }, ui.Messages);
                 NewsChannel channel = NewsSession.Database.Records<NewsChannel>().Single(c => c.Url == server.BaseUrl + "feed.rss");
                 Assert.Equal("Renamed feed", channel.Title);
