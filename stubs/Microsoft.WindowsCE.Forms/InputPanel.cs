@@ -17,8 +17,6 @@ namespace Microsoft.WindowsCE.Forms
 
         public InputPanel() { }
 
-        public InputPanel(IContainer container) { if (container != null) container.Add(this); }
-
         public event EventHandler EnabledChanged;
 
         /// <summary>Gets/sets whether the soft keyboard is shown; a change raises EnabledChanged.</summary>

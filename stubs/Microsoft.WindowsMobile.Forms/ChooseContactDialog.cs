@@ -18,15 +18,13 @@ namespace Microsoft.WindowsMobile.Forms
 
         public Contact SelectedContact { get; set; }
 
-        public string Title { get; set; }
-
         /// <summary>Lists the contacts; OK (or a double click) with a contact chosen sets SelectedContact.</summary>
         public DialogResult ShowDialog()
         {
             using (Form form = new Form())
             using (ListBox list = new ListBox())
             {
-                form.Text = string.IsNullOrEmpty(Title) ? "Choose contact" : Title;
+                form.Text = "Choose contact";
                 form.ClientSize = new Size(240, 268);
                 form.FormBorderStyle = FormBorderStyle.FixedDialog;
                 form.StartPosition = FormStartPosition.CenterParent;

@@ -126,7 +126,6 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 
     public class Recipient
     {
-        private string mName;
         private string mAddress;
 
         public Recipient(string address)
@@ -134,25 +133,9 @@ namespace Microsoft.WindowsMobile.PocketOutlook
             mAddress = address;
         }
 
-        public Recipient(string name, string address)
-        {
-            mName = name;
-            mAddress = address;
-        }
-
-        public string Name
-        {
-            get { return mName; }
-        }
-
-        public string Address
-        {
-            get { return mAddress; }
-        }
-
         public override string ToString()
         {
-            return string.IsNullOrEmpty(mName) ? mAddress : "\"" + mName + "\" <" + mAddress + ">";
+            return mAddress;
         }
     }
 

@@ -31,24 +31,11 @@ namespace Microsoft.WindowsMobile.Status
 
     public class SystemState
     {
-        private readonly SystemProperty mProperty;
-
         public SystemState(SystemProperty property)
         {
-            mProperty = property;
         }
 
         public event ChangeEventHandler Changed;
-
-        public SystemProperty Property
-        {
-            get { return mProperty; }
-        }
-
-        public object CurrentValue
-        {
-            get { return 0; }
-        }
 
         public static bool PhoneCallTalking
         {

@@ -19,10 +19,5 @@ namespace RALVOVIA.CoreLib
             mWatch.Stop();
             Debug.WriteLine("AccurateTimer: " + mWatch.ElapsedMilliseconds + " ms");
         }
-
-        public static long ElapsedMilliseconds
-        {
-            get { return mWatch.ElapsedMilliseconds; }
-        }
     }
 }

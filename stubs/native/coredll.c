@@ -59,7 +59,7 @@ int GradientFill(void *hdc, TRIVERTEX *vertex, int numVertex, GRADIENT_RECT *mes
     return 1;
 }
 
-/* SHGetFileInfo: the shell's icon, display name and type name of a file, from its name alone.
+/* SHGetFileInfo: the shell's icon of a file (the one thing its caller asks for), from its name alone.
    The type is the desktop's: the extension is looked up in /etc/mime.types and the icon is the
    icon theme's for that MIME type (16 pixels with SHGFI_SMALLICON, else 32), or a plain page
    when the theme has none. Under Mono an HICON is a libgdiplus bitmap (Icon.FromHandle clones
@@ -68,7 +68,6 @@ typedef struct { void *hIcon; int32_t iIcon; uint32_t dwAttributes; char szDispl
 
 #include <stdio.h>
 #include <string.h>
-#include <ctype.h>
 
 static int MimeOfExtension(const char *ext, char *mime, size_t size)
 {
@@ -142,17 +141,6 @@ void *SHGetFileInfo(const char *path, uint32_t attributes, SHFILEINFO *info, uin
     char mime[256] = "";
     int known = MimeOfExtension(ext, mime, sizeof mime);
 
-    if (flags & 0x200) snprintf(info->szDisplayName, sizeof info->szDisplayName, "%s", name);
-    if (flags & 0x400) {
-        if (known) snprintf(info->szTypeName, sizeof info->szTypeName, "%s", mime);
-        else {
-            char upper[64];
-            int i = 0;
-            for (; ext[i] && i < 63; i++) upper[i] = (char)toupper((unsigned char)ext[i]);
-            upper[i] = 0;
-            snprintf(info->szTypeName, sizeof info->szTypeName, "%s%sFile", upper, *upper ? " " : "");
-        }
-    }
     if (flags & 0x100) {
         void *gdip = dlopen("libgdiplus.so.0", RTLD_LAZY | RTLD_NOLOAD);
         if (!gdip) gdip = dlopen("libgdiplus.so", RTLD_LAZY | RTLD_NOLOAD);
