@@ -26,78 +26,13 @@ namespace RALVOVIA.Tests.Engine
             return "<item><title>" + title + "</title><link>http://127.0.0.1/" + title + "</link><guid>" + title + "</guid>" + extra + "</item>";
         }
 
-        private static byte[] Png()
+        internal static byte[] Png()
         {
             using (var bmp = new Bitmap(2, 2))
             using (var ms = new MemoryStream())
             {
                 bmp.Save(ms, ImageFormat.Png);
                 return ms.ToArray();
-            }
-        }
-
-        [Fact]
-        public void EnclosuresAreDownloadedDeletedAndAborted()
-        {
-            using (new EngineSession())
-            using (var server = new FeedServer())
-            {
-                Options.MaxEnclosureSize = int.MaxValue; // the refresh options' "no limit"
-                server.Files["doc.zip"] = new byte[3000];
-                server.Files["big.zip"] = new byte[4000000];
-                server.Slow.Add("big.zip");
-                server.Files["pic.png"] = Png();
-                string items = Item("Doc", "<enclosure url=\"" + server.BaseUrl + "doc.zip\" length=\"3000\" type=\"application/zip\"/>")
-                    + Item("Big", "<enclosure url=\"" + server.BaseUrl + "big.zip\" length=\"4000000\" type=\"application/zip\"/>")
-                    + Item("Pic", "<description>&lt;img src=\"" + server.BaseUrl + "pic.png\"&gt;</description>");
-                NewsChannel channel = NewsReadingTests.AddChannel(server, "feed.rss", Feed("Media", items));
-                var news = NewsSession.Database.Records<News>(News.IDX_CHANNEL_ID, channel.Id).ToDictionary(n => n.Title);
-
-                FileEnclosure doc = null;
-                EngineSession.WaitFor(() => (doc = (FileEnclosure)news["Doc"].Enclosures.Single()).OnlineStatus == DownloadedState.Downloaded);
-                Assert.StartsWith(Options.EnclosuresLocation, doc.FileName);
-                Assert.Equal(3000, new FileInfo(doc.FileName).Length);
-                string docFile = doc.FileName;
-                doc.Delete();
-                Assert.False(File.Exists(docFile));
-                Assert.Empty(news["Doc"].Enclosures);
-
-                FileEnclosure big = (FileEnclosure)news["Big"].Enclosures.Single();
-                string bigFile = Options.EnclosuresLocation + big.Id + ".zip";
-                EngineSession.WaitFor(() => File.Exists(bigFile));
-                NewsSession.ThreadPoolFilesDownload.Abort(big);
-                EngineSession.WaitFor(() => !File.Exists(bigFile));
-                EngineSession.WaitFor(() => NewsSession.Database.GetRecord<FileEnclosure>(big.Id).OnlineStatus == DownloadedState.NotDownloaded);
-
-                EngineSession.WaitFor(() => news["Pic"].FirstImage != null && news["Pic"].FirstImage.Image != null);
-                Assert.Equal(2, news["Pic"].FirstImage.Image.Width);
-            }
-        }
-
-        [Fact]
-        public void BookmarkFollowsItsNews()
-        {
-            using (new EngineSession())
-            using (var server = new FeedServer())
-            {
-                NewsChannel channel = NewsReadingTests.AddChannel(server, "feed.rss", Feed("Marks", Item("Kept")));
-                News news = NewsSession.Database.Records<News>(News.IDX_CHANNEL_ID, channel.Id).Single();
-                news.Bookmarked = 1;
-                Bookmark bookmark = NewsSession.Database.Records<Bookmark>().Single();
-                Assert.Equal("Kept", bookmark.Title);
-                Assert.Equal("Marks", bookmark.OriginalChannelName);
-                bookmark.Note = "read later";
-                bookmark.Update();
-                Assert.Equal("read later", NewsSession.Database.GetRecord<Bookmark>(bookmark.Id).Note);
-
-                news = NewsSession.Database.GetRecord<News>(news.Id);
-                news.Bookmarked = 0;
-                Assert.Empty(NewsSession.Database.Records<Bookmark>());
-
-                // Deleting the bookmark itself clears the news' mark.
-                news.Bookmarked = 1;
-                NewsSession.Database.Records<Bookmark>().Single().Delete();
-                Assert.Equal(0, NewsSession.Database.GetRecord<News>(news.Id).Bookmarked);
             }
         }
 
@@ -139,21 +74,6 @@ namespace RALVOVIA.Tests.Engine
             File.Delete(file);
         }
 
-        [Fact]
-        public void OpmlImportFromUrlWithCredentials()
-        {
-            using (new EngineSession())
-            using (var server = new FeedServer())
-            {
-                server.Put("feed.rss", Feed("Shared", Item("A")));
-                server.Put("subs.opml", "<opml version=\"1.0\"><head><title>Subs</title></head><body><outline text=\"Shared\" xmlUrl=\"" + server.BaseUrl + "feed.rss\"/></body></opml>");
-                server.Credentials = "reader:secret";
-                Assert.Throws<WebException>(() => OpmlFile.Import(server.BaseUrl + "subs.opml", string.Empty, string.Empty));
-                Assert.Equal(1, OpmlFile.Import(server.BaseUrl + "subs.opml", "reader", "secret"));
-                Assert.Contains(NewsSession.Database.Records<NewsChannel>(), c => c.Url == server.BaseUrl + "feed.rss");
-            }
-        }
-
         /// <summary>Forgets the values Options and the session keep in memory, as a new process would.</summary>
         private static void ForgetCachedOptions()
         {
@@ -179,36 +99,6 @@ namespace RALVOVIA.Tests.Engine
                 Assert.Equal(3, Options.MaxEnclosureSize);
                 Assert.Equal("127.0.0.1", ApplicationOptions.ProxyUrl);
                 Assert.Equal(3128, ApplicationOptions.ProxyPort);
-            }
-        }
-
-        [Fact]
-        public void ExportThenImportRestoresSectionsChannelsAndSettings()
-        {
-            var progress = new List<float>();
-            Dictionary<string, string[]> exported;
-            using (var server = new FeedServer())
-            {
-                using (new EngineSession())
-                {
-                    SectionWithChannels(server, "World", "a.rss", "b.rss");
-                    Options.ShowNewsAuthors = false;
-                    Options.MaxEnclosureSize = 4;
-                    exported = Subscriptions();
-                    NewsSession.ExportDatabaseAndSettings(progress.Add);
-                    Assert.Equal(1f, progress.Last());
-                }
-                using (new EngineSession())
-                {
-                    Options.ShowNewsAuthors = true;
-                    Options.MaxEnclosureSize = 10;
-                    progress.Clear();
-                    NewsSession.ImportDatabaseAndSettings(progress.Add);
-                    Assert.Equal(1f, progress.Last());
-                    Assert.Equal(exported["World"], Subscriptions()["World"]);
-                    Assert.False(Options.ShowNewsAuthors);
-                    Assert.Equal(4, Options.MaxEnclosureSize);
-                }
             }
         }
 

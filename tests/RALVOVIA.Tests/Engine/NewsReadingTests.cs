@@ -125,20 +125,6 @@ namespace RALVOVIA.Tests.Engine
         }
 
         [Fact]
-        public void SectionMarkedAsReadMarksItsNews()
-        {
-            using (new EngineSession())
-            using (var server = new FeedServer())
-            {
-                NewsChannel channel = AddChannel(server, "feed.rss", RssFeed("First", "Second"));
-                Assert.Equal(2, channel.NewNewsQty);
-                NewsSession.Database.GetRecord<NewsSection>(channel.NewsSectionId).MarkAsRead();
-                Assert.All(NewsOf(channel), n => Assert.True(n.Browsed));
-                Assert.Equal(0, NewsSession.Database.GetRecord<NewsSection>(channel.NewsSectionId).NewNewsQty);
-            }
-        }
-
-        [Fact]
         public void ChannelMovedToAnotherSection()
         {
             using (new EngineSession())

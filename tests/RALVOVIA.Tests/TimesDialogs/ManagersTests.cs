@@ -71,7 +71,7 @@ namespace RALVOVIA.Tests.TimesDialogs
         }
 
         [Fact]
-        public void MediaIsDownloadedOpenedAndDeleted()
+        public void MediaIsDownloadedOpenedAbortedAndDeleted()
         {
             int maxSize = Options.MaxEnclosureSize;
             // The desktop's opener: an xdg-open first on PATH that writes the path it is given.
@@ -84,29 +84,53 @@ namespace RALVOVIA.Tests.TimesDialogs
             using (var server = new FeedServer())
             using (var ui = new Ui())
             {
-                // Nothing is fetched by the refresh itself: the download is the dialog's.
-                Options.MaxEnclosureSize = 0;
+                // The refresh options' "no limit" (int.MaxValue MB): the refresh fetches the media itself.
+                Options.MaxEnclosureSize = int.MaxValue;
                 server.Files["clip.mp3"] = new byte[3000];
-                News news = AddNews(server, "Media");
-                FileSystemBaseEnclosure media = null;
+                server.Files["big.mp3"] = new byte[1000000];
+                server.Slow.Add("big.mp3");
+                server.Files["pic.png"] = EngineJobsTests.Png();
+                string items = "<item><title>Big</title><guid>Big</guid><enclosure url=\"{0}big.mp3\" length=\"1000000\" type=\"audio/mpeg\"/></item>"
+                    + "<item><title>Pic</title><guid>Pic</guid><description>&lt;img src=\"{0}pic.png\"&gt;</description></item></channel>";
+                NewsChannel channel = NewsReadingTests.AddChannel(server, "feed.rss", string.Format(ConfigureNewspaperTests.Feed("Media").Replace("</channel>", items), server.BaseUrl));
                 string file = null;
                 try
                 {
                     ui.On<EnclosuresManagerDialog>(m =>
                     {
-                        BookOf(m, "BookControl1").Fragments.OfType<EnclosureManagerFragment>().Single().Select();
-                        media = Ui.Get<EnclosureManagerBook>(m, "mBook").Fragments.OfType<EnclosureManagerFragment>().Single().Enclosure;
-                        Assert.NotEqual(DownloadedState.Downloaded, media.OnlineStatus);
-                        Ui.Click(m, "mniDownload_Click");
-                        Ui.WaitFor(() => NewsSession.Database.GetRecord<FileEnclosure>(media.Id).OnlineStatus == DownloadedState.Downloaded);
-                        file = NewsSession.Database.GetRecord<FileEnclosure>(media.Id).FileName;
+                        Func<string, EnclosureManagerFragment> select = name =>
+                        {
+                            EnclosureManagerFragment f = BookOf(m, "BookControl1").Fragments.OfType<EnclosureManagerFragment>().Single(x => x.Enclosure.Url.EndsWith(name));
+                            f.Select();
+                            return f;
+                        };
+                        FileSystemBaseEnclosure clip = select("clip.mp3").Enclosure;
+                        Ui.WaitFor(() => NewsSession.Database.GetRecord<FileEnclosure>(clip.Id).OnlineStatus == DownloadedState.Downloaded);
+                        file = NewsSession.Database.GetRecord<FileEnclosure>(clip.Id).FileName;
+                        Assert.StartsWith(Options.EnclosuresLocation, file);
                         Assert.Equal(3000, new FileInfo(file).Length);
                         Ui.Click(m, "mnuActivate_Click");
                         Ui.WaitFor(() => File.Exists(Path.Combine(bin, "opened.txt")));
                         Assert.Equal(file.Replace('\\', '/'), File.ReadAllText(Path.Combine(bin, "opened.txt")).Trim());
-                        // The book rebuilt by the delete lists the media no more.
+
+                        // The slow one is aborted while it downloads, then downloaded from the menu.
+                        FileSystemBaseEnclosure big = select("big.mp3").Enclosure;
+                        string bigFile = Options.EnclosuresLocation + big.Id + ".mp3";
+                        Ui.WaitFor(() => File.Exists(bigFile));
+                        Ui.Click(m, "mnuMenu_Popup");
+                        Ui.Click(m, "mniDownload_Click");
+                        Ui.WaitFor(() => !File.Exists(bigFile) && NewsSession.Database.GetRecord<FileEnclosure>(big.Id).OnlineStatus == DownloadedState.NotDownloaded);
+                        Assert.False(File.Exists(bigFile));
+                        select("big.mp3");
+                        Ui.Click(m, "mnuMenu_Popup");
+                        Ui.Click(m, "mniDownload_Click");
+                        Ui.WaitFor(() => NewsSession.Database.GetRecord<FileEnclosure>(big.Id).OnlineStatus == DownloadedState.Downloaded);
+                        Assert.Equal(1000000, new FileInfo(bigFile).Length);
+
+                        // The book rebuilt by the delete lists the clip no more.
+                        select("clip.mp3");
                         Ui.Click(m, "mniDelete_Click");
-                        Assert.Empty(BookOf(m, "BookControl1").Fragments.OfType<EnclosureManagerFragment>());
+                        Assert.Equal(new[] { big.Id }, BookOf(m, "BookControl1").Fragments.OfType<EnclosureManagerFragment>().Select(f => f.Enclosure.Id));
                         Ui.Click(m, "mnuDone_Click");
                     }, m => Ui.Built(m, "BookControl1")).Answer(DialogResult.Yes);
                     new EnclosuresManagerDialog().ShowDialog(null);
@@ -114,7 +138,11 @@ namespace RALVOVIA.Tests.TimesDialogs
                     Assert.Equal(0, ui.Pending);
                     Assert.Equal(new[] { Ui.Text("WantToDelEnc") }, ui.Messages);
                     Assert.False(File.Exists(file));
-                    Assert.Empty(NewsSession.GetAllEnclosures());
+                    Assert.Single(NewsSession.GetAllEnclosures());
+                    // The image in a news' text is fetched as its first image.
+                    News pic = NewsSession.Database.Records<News>(News.IDX_CHANNEL_ID, channel.Id).Single(n => n.Title == "Pic");
+                    Ui.WaitFor(() => pic.FirstImage != null && pic.FirstImage.Image != null);
+                    Assert.Equal(2, pic.FirstImage.Image.Width);
                 }
                 finally
                 {
@@ -176,10 +204,11 @@ namespace RALVOVIA.Tests.TimesDialogs
                     AddNews(server, "Kept");
                     url = server.BaseUrl + "feed.rss";
                     NewsSession.Dispose();
-                    // The exporting device's setting, in its registry (Mono keeps it under its home).
+                    // The exporting device's settings, in its registry (Mono keeps it under its home).
                     string key = Path.Combine(session.Root, ".mono/registry/CurrentUser/software/ixtemex/times");
                     Directory.CreateDirectory(key);
-                    File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"ShowNewsAuthors\" type=\"string\">False</value></values>");
+                    File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"ShowNewsAuthors\" type=\"string\">False</value>"
+                        + "<value name=\"MaxEnclosureSize\" type=\"int\">4</value></values>");
 
                     Assert.Equal(0, Run("x", session.Root, temp));
                 }
@@ -195,8 +224,9 @@ namespace RALVOVIA.Tests.TimesDialogs
                 {
                     NewsSession.Dispose();
                 }
-                Assert.Contains("name=\"ShowNewsAuthors\"\ntype=\"string\">False<",
-                    File.ReadAllText(Path.Combine(fresh, ".mono/registry/CurrentUser/software/ixtemex/times/values.xml")));
+                string settings = File.ReadAllText(Path.Combine(fresh, ".mono/registry/CurrentUser/software/ixtemex/times/values.xml"));
+                Assert.Contains("name=\"ShowNewsAuthors\"\ntype=\"string\">False<", settings);
+                Assert.Contains("name=\"MaxEnclosureSize\"\ntype=\"int\">4<", settings);
             }
             finally
             {
