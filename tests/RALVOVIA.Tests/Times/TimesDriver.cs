@@ -86,7 +86,7 @@ static class TimesDriver
                 top.Close();
                 return;
             }
-            // Activation first, refused by the licence service; then the trial.
+            // Activation first, which fails: the test's server answers the licence call with 404. Then the trial.
             ((Control)Field(top, "txtEmail")).Text = "reader@example.com";
             Click(top, "mnuActivate");
             Report("activate.status", ((Control)Field(top, "lblActivationStatus")).Text);

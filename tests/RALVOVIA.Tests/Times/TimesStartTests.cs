@@ -15,7 +15,8 @@ namespace RALVOVIA.Tests.Times
     /// <summary>
     /// Runs RALVOVIA.Times in processes of its own, each with a fresh home (so a fresh registry and
     /// first start), a feed served here on 127.0.0.1 and every other address sent to that server
-    /// through http_proxy. TimesDriver.cs drives the windows.
+    /// through http_proxy, which answers 404 to all but the feeds (the licence service among them).
+    /// TimesDriver.cs drives the windows.
     /// </summary>
     public class TimesRun : IDisposable
     {
@@ -174,7 +175,8 @@ namespace RALVOVIA.Tests.Times
         {
             Assert.Contains("15", At("licence.status"));
             Assert.Equal("Evaluate", At("licence.button"));
-            // Activate: the licence service refuses, the trial goes on.
+            // Activate: no licence service is reached (the test's server answers 404 to the SOAP call, sent
+            // through http_proxy), so the activation fails and the local trial goes on.
             Assert.Equal("Product Activation: The activation failed.", At("messagebox"));
             Assert.Equal(At("licence.status"), At("activate.status"));
             Assert.Equal("Evaluate", At("activate.button"));
