@@ -76,12 +76,19 @@ namespace RALVOVIA.Tests.Times
         {
             string home = Path.Combine(Path.GetTempPath(), "times-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(home, "tmp"));
-            Directory.CreateDirectory(Path.Combine(home, "bin"));
-            string open = Path.Combine(home, "bin", "xdg-open");
-            File.WriteAllText(open, "#!/bin/sh\necho \"$1\" > \"" + Path.Combine(home, "opened.txt") + "\"\n");
-            Process.Start("chmod", "+x \"" + open + "\"").WaitForExit();
+            Opener(home);
             mHomes.Add(home);
             return home;
+        }
+
+        /// <summary>The desktop's opener: an xdg-open in home/bin that writes what it is given to home/opened.txt; answers home/bin.</summary>
+        public static string Opener(string home)
+        {
+            string bin = Path.Combine(home, "bin"), open = Path.Combine(bin, "xdg-open");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(open, "#!/bin/sh\necho \"$1\" > \"" + Path.Combine(home, "opened.txt") + "\"\n");
+            Process.Start("chmod", "+x \"" + open + "\"").WaitForExit();
+            return bin;
         }
 
         public Process Launch(string exe, string args, string home)

@@ -74,12 +74,10 @@ namespace RALVOVIA.Tests.TimesDialogs
         public void MediaIsDownloadedOpenedAbortedAndDeleted()
         {
             int maxSize = Options.MaxEnclosureSize;
-            // The desktop's opener: an xdg-open first on PATH that writes the path it is given.
-            string bin = Path.Combine(Path.GetTempPath(), "opener-" + Guid.NewGuid().ToString("N")), path = Environment.GetEnvironmentVariable("PATH");
-            Directory.CreateDirectory(bin);
-            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"" + Path.Combine(bin, "opened.txt") + "\"\n");
-            Process.Start("chmod", "+x \"" + Path.Combine(bin, "xdg-open") + "\"").WaitForExit();
-            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            // The desktop's opener first on PATH, writing the path it is given to opened.txt.
+            string opener = Path.Combine(Path.GetTempPath(), "opener-" + Guid.NewGuid().ToString("N")), path = Environment.GetEnvironmentVariable("PATH");
+            string opened = Path.Combine(opener, "opened.txt");
+            Environment.SetEnvironmentVariable("PATH", RALVOVIA.Tests.Times.TimesRun.Opener(opener) + ":" + path);
             using (new EngineSession())
             using (var server = new FeedServer())
             using (var ui = new Ui())
@@ -110,8 +108,8 @@ namespace RALVOVIA.Tests.TimesDialogs
                         Assert.StartsWith(Options.EnclosuresLocation, file);
                         Assert.Equal(3000, new FileInfo(file).Length);
                         Ui.Click(m, "mnuActivate_Click");
-                        Ui.WaitFor(() => File.Exists(Path.Combine(bin, "opened.txt")));
-                        Assert.Equal(file.Replace('\\', '/'), File.ReadAllText(Path.Combine(bin, "opened.txt")).Trim());
+                        Ui.WaitFor(() => File.Exists(opened));
+                        Assert.Equal(file.Replace('\\', '/'), File.ReadAllText(opened).Trim());
 
                         // The slow one is aborted while it downloads, then downloaded from the menu.
                         FileSystemBaseEnclosure big = select("big.mp3").Enclosure;
