@@ -33,7 +33,7 @@ namespace RALVOVIA.Books
 
 			mLeftImageRight = left;
 			xText = 0;
-			mRightImageLeft = pageWidth;
+			mRightImageLeft = left + pageWidth;
 			mLeftImageBottom = mY;
 			mRightImageBottom = mY;
 			hText = 0;
@@ -62,7 +62,7 @@ namespace RALVOVIA.Books
 				if (xText > TextRightMargin - value)
 				{
 					CarriageReturn();
-					xText = TextRightMargin - value;
+					xText = TextLeftMargin + mLeftIndent;
 				}
 				mRightIndent = value;
 			}
@@ -135,7 +135,7 @@ namespace RALVOVIA.Books
 		public void GotoClearLine()
         {
 			mY = Math.Max(mY, Math.Max(mLeftImageBottom, mRightImageBottom));
-			xText = TextLeftMargin;
+			xText = TextLeftMargin + mLeftIndent;
 		}
 
 		public BookRegion Clone()
