@@ -60,7 +60,7 @@ namespace RALVOVIA.Books
                     if (word.ToLower() == "<li>")
                     {
                         if (!wasInParagraph)
-                            mInterParagraph = false;
+                            mInterParagraph = true;
                         yield return "•";
                         wasInParagraph = true;
                         mInterParagraph = false;
@@ -71,7 +71,7 @@ namespace RALVOVIA.Books
                 // ParagraphStart stays true for the caller only while it handles the yielded word,
                 // and is cleared when the next token is asked for.
                 if (!wasInParagraph)
-                    mInterParagraph = false;
+                    mInterParagraph = true;
                 yield return word;
                 wasInParagraph = true;
                 mInterParagraph = false;
