@@ -166,7 +166,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
 			// Links containing "lanraria" get a boost of 1,000,000, plus another 1,000,000 when
 			// the description also mentions RALVOVIA.Times. This keeps such items above ordinary
 			// content scores.
-			if (Link.OriginalString.IndexOf ("lanraria") >= 0)
+			if (mLink.IndexOf ("lanraria") >= 0)
 			{
 				score += 1000000;
 				
@@ -243,7 +243,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
 			w.Write (mLink);
 			w.Write (mDescription);
 			w.Write (mAuthor);
-			w.Write (mGuid);
+			w.Write (mGuid == null ? string.Empty : mGuid);
 			w.Write (mBookmarked);
 		}
 		
