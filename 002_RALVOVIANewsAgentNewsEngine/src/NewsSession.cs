@@ -68,7 +68,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
 				if (!Directory.Exists (Path.GetDirectoryName (database)))
 					Directory.CreateDirectory (Path.GetDirectoryName (database));
 					
-				mAppPath = Path.GetDirectoryName (Assembly.GetExecutingAssembly ().GetName ().CodeBase);
+				mAppPath = Path.GetDirectoryName (new Uri (Assembly.GetExecutingAssembly ().GetName ().CodeBase).LocalPath);
 				
 				try
 				{
