@@ -82,6 +82,8 @@ namespace RALVOVIA.NewsAgent.NewsEngine
 				else
 					if (File.Exists (fileNameOrUrl))
 						doc.Load (fileNameOrUrl);
+					else
+						throw new FileNotFoundException ("File not found.", fileNameOrUrl);
 
 				// The caches must be loaded before parsing, because ParseOpmlFile and ParseOutline
 				// read both of them without null checks.
