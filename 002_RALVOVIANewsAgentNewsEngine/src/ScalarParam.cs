@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 
 namespace RALVOVIA.NewsAgent.NewsEngine
@@ -43,9 +44,9 @@ namespace RALVOVIA.NewsAgent.NewsEngine
             // a value element holding a double element.
             XmlElement paramXmlElement = base.GetValueElement(requestDocument);
             XmlElement doubleElement = requestDocument.CreateElement("double");
-            // ToString uses the current culture, so on a machine whose decimal separator is a
-            // comma, 1.5 is written as 1,5.
-            doubleElement.InnerXml = mValue.ToString();
+            // ToString uses the invariant culture, so 1.5 is written as 1.5 whatever the
+            // machine's decimal separator is.
+            doubleElement.InnerXml = mValue.ToString(CultureInfo.InvariantCulture);
             paramXmlElement.AppendChild(doubleElement);
             return paramXmlElement;
         }
