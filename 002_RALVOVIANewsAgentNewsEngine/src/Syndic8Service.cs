@@ -122,7 +122,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
                 }
 
                 // keep the ids in the end.
-                mCurrentStartResults = ids.Count + 1;
+                mCurrentStartResults += ids.Count;
 
 		        // Get the feed information.
                 return GetFeedInfo(ids);
