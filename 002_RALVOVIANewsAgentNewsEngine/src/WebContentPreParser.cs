@@ -34,9 +34,10 @@ namespace RALVOVIA.NewsAgent.NewsEngine
 		public NewsChannel Parse(int newsSectionId, string url, string userId, string password) {
 			NewsChannel channel = new NewsChannel();
 
-			// The trimmed URL must be absolute or the Uri constructor throws, which the catch
-			// below does not cover.
-			Uri uri = new Uri(url.Trim());
+			// The trimmed URL must be absolute; otherwise null is returned.
+			Uri uri;
+			if(!Uri.TryCreate(url.Trim(), UriKind.Absolute, out uri))
+				return null;
 			HttpWebRequest webRequest = (HttpWebRequest) WebRequest.Create(uri);
 			HttpWebResponse webResponse = null;
 			XmlReader reader = null;
