@@ -68,7 +68,10 @@ namespace RALVOVIA.NewsAgent.NewsEngine
                     stream.Position = 0;
                     sr = new StreamReader(stream, Encoding.GetEncoding(Options.DefaultEncoding), true);
                     // Probe pass only; its result picks the decoder for the real read below.
-                    xmlReader = XmlReader.Create(sr);
+                    XmlReaderSettings probeSettings = new XmlReaderSettings();
+                    probeSettings.DtdProcessing = DtdProcessing.Ignore;
+                    probeSettings.XmlResolver = null;
+                    xmlReader = XmlReader.Create(sr, probeSettings);
                     encoding = GetEncoding(xmlReader);
 
                     xmlReader.Close();
