@@ -44,6 +44,8 @@ namespace RALVOVIA.Windows.Forms
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
 			base.OnSelectedIndexChanged(e);
+			if (this.SelectedIndex < 0)
+				return;
 			Control c = this.Controls[this.SelectedIndex];
 			// Removing before adding keeps exactly one handler on a page, however often it is
 			// selected.
