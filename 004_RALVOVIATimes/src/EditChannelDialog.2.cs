@@ -357,6 +357,7 @@ namespace RALVOVIA.Times
 				mUrlNeedsValidation	= false;
 
 				edtUrl.Text			= mChannel.Url;
+				mUrlNeedsValidation	= false;
 				edtUrl.SelectionStart  = edtUrl.TextLength;
 				edtTitle.Text		= mChannel.Title;
 				edtRefresh.Text		= mChannel.Ttl.ToString();
@@ -625,7 +626,16 @@ namespace RALVOVIA.Times
 				return false;
 			}
 
-			int refresh = int.Parse( ttl );
+			int refresh;
+
+			try
+			{
+				refresh = int.Parse( ttl );
+			}
+			catch
+			{
+				refresh = 0;
+			}
 
 			if( refresh < 1 )
 			{
