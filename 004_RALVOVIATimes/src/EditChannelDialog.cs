@@ -214,7 +214,7 @@ namespace RALVOVIA.Times
 				mSectionId = section.Id;
 				mChannel = null;
 				IDataObject iData = Clipboard.GetDataObject();
-				if ( iData.GetDataPresent(DataFormats.StringFormat) && ((string)iData.GetData(typeof(string))).StartsWith("http://")) 
+				if ( iData != null && iData.GetDataPresent(DataFormats.StringFormat) && ((string)iData.GetData(typeof(string))).StartsWith("http://")) 
 					{
 					edtUrl.Text = (string)iData.GetData(typeof(string));
 					edtUrl.SelectionStart = 0;
@@ -380,11 +380,13 @@ namespace RALVOVIA.Times
 			try
 				{
 				Cursor.Current = Cursors.WaitCursor;
-				// Replaces mChannel with the freshly parsed channel. The feed's title is copied
-				// only into a blank title box.
-				mChannel = new WebContentPreParser().Parse( mSectionId, url );
+				// A new channel becomes the freshly parsed channel; an existing one is kept. The
+				// feed's title is copied only into a blank title box.
+				NewsChannel parsed = new WebContentPreParser().Parse( mSectionId, url );
+				if ( mChannel == null || mChannel.IsNew )
+					mChannel = parsed;
 				if ( edtTitle.Text.Trim() == "" )
-					edtTitle.Text = mChannel.Title;
+					edtTitle.Text = parsed.Title;
 				}
 			catch
 				{
