@@ -123,8 +123,8 @@ namespace RALVOVIA.Times
 		}
 
         /// <summary>
-        /// Move, delete source and delete section are enabled only for a selected channel whose
-        /// InternalCode is 0; edit needs just a selection.
+        /// Move and delete source are enabled only for a selected channel whose InternalCode is 0;
+        /// edit needs just a selection; delete section does not depend on the selection.
         /// </summary>
         private void mnuMenu_Popup(object sender, EventArgs e)
         {
@@ -136,7 +136,7 @@ namespace RALVOVIA.Times
             mniMoveSource.Enabled = source != null && source.InternalCode == 0;
             mniEditSource.Enabled = source != null;
             mniDeleteSource.Enabled = mniMoveSource.Enabled;
-            mniDeleteSection.Enabled = mniMoveSource.Enabled;
+            mniDeleteSection.Enabled = true;
         }
 
 		private void mniDeleteSection_Click(object sender, EventArgs e)
