@@ -57,9 +57,9 @@ namespace RALVOVIA.Times
 			if ( SelectedMedia == null )
 				return;
 
-			// The new state comes from the main-menu item's check mark. The context item is set to
+			// The new state is the inverse of the media's current state. Both menu items are set to
 			// match it.
-			mniProtectUnprotect.Checked = !mniProtectUnprotect.Checked;
+			mniProtectUnprotect.Checked = !SelectedMedia.Protected;
 			mnicProtectUnprotect.Checked = mniProtectUnprotect.Checked;
 
 			SelectedMedia.Protected = mniProtectUnprotect.Checked;
@@ -86,13 +86,13 @@ namespace RALVOVIA.Times
 				{
 					string fileName = dlg.FileName;
 
-					// A name without an extension loses its last character and gets the source
+					// A name without an extension loses a trailing dot and gets the source
 					// extension. For example, "talk." becomes "talk.mp3".
 					if ( Path.GetExtension( dlg.FileName ) == string.Empty )
-						fileName = fileName.Substring( 0, fileName.Length - 1 ) + Path.GetExtension( SelectedMedia.FileName );
+						fileName = ( fileName.EndsWith( "." ) ? fileName.Substring( 0, fileName.Length - 1 ) : fileName ) + Path.GetExtension( SelectedMedia.FileName );
 
-					// This overload of File.Copy does not overwrite an existing target.
-					File.Copy( SelectedMedia.FileName, fileName );
+					// This overload of File.Copy overwrites an existing target.
+					File.Copy( SelectedMedia.FileName, fileName, true );
 				}
 			}
 		}
