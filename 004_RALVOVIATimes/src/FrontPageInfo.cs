@@ -131,6 +131,8 @@ namespace RALVOVIA.Times
 			// The history must be non-empty here, or the index throws. The lookup runs outside the
 			// lock.
 			News news = Globals.Database.GetRecord<News>(mHistory[mLastShownNewsIndex]);
+			if (news == null)
+				return;
 
 			lock (mLocker)
 			{
