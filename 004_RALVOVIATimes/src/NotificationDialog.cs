@@ -27,7 +27,7 @@ namespace RALVOVIA.Times {
     private static void ShowNotificationDialog(Form ownerForm) {
       lock (mMessages) {
         // While a dialog is already open, the new message just waits in the queue.
-        if (mDialog == null) {
+        if (mDialog == null && mMessages.Count > 0) {
           mDialog = new NotificationDialog(ownerForm);
           mDialog.Show();
           mDialog.lblMessage.Text = mMessages[0];
