@@ -51,7 +51,7 @@ namespace RALVOVIA.Times
 		{
 			ApplicationOptions.UseProxy = this.chkUseProxy.Checked;
 			ApplicationOptions.ProxyUrl = this.txtProxyServer.Text;
-			ApplicationOptions.ProxyPort = Int32.Parse(this.txtPort.Text);
+			ApplicationOptions.ProxyPort = (this.txtPort.Text.Length > 0 ? Int32.Parse(this.txtPort.Text) : 80);
 			ApplicationOptions.ProxyUserId = this.txtUserId.Text;
 			ApplicationOptions.ProxyPassword = this.txtPwd.Text;
 			ApplicationOptions.ProxyDomain = this.txtDom.Text;
