@@ -30,9 +30,11 @@ namespace RALVOVIA.Times.Books
             this.mIndent = (book.Region.PageWidth) * 16 / 226;
 
             BookRegion region = book.Region;
+            float previousIndent = region.LeftIndent;
             region.LeftIndent = this.mIndent;
 
             new Html(this, title, fontGroup, true, ParagraphAlignment.Left);
+            region.LeftIndent = previousIndent;
 
             Rectangle titleRect = this.Rectangle;
             titleRect.X = book.PageRectangle.X;
