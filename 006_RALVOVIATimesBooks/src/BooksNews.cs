@@ -95,7 +95,10 @@ namespace RALVOVIA.Times.Books
             // The record may have been marked read elsewhere since construction; stop drawing the
             // badge then.
             if (this.mDrawNewIcon)
-                this.mDrawNewIcon = !this.News.Browsed;
+            {
+                News news = this.News;
+                this.mDrawNewIcon = news != null && !news.Browsed;
+            }
 
             if (this.mDrawNewIcon)
             {
@@ -664,6 +667,9 @@ namespace RALVOVIA.Times.Books
         [System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "SHGetFileInfo", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
         static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
 
+        [System.Runtime.InteropServices.DllImport("coredll.dll")]
+        static extern bool DestroyIcon(IntPtr hIcon);
+
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
         struct SHFILEINFO
         {
@@ -727,7 +733,12 @@ namespace RALVOVIA.Times.Books
             SHGetFileInfo(strPath, 256, ref info, (uint)cbFileInfo, (uint)flags);
 
             // Callers dispose the returned icon.
-            return System.Drawing.Icon.FromHandle(info.hIcon);
+            using (System.Drawing.Icon shellIcon = System.Drawing.Icon.FromHandle(info.hIcon))
+            {
+                System.Drawing.Icon copy = (System.Drawing.Icon)shellIcon.Clone();
+                DestroyIcon(info.hIcon);
+                return copy;
+            }
         }
 
         #endregion

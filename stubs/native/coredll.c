@@ -164,3 +164,12 @@ void *SHGetFileInfo(const char *path, uint32_t attributes, SHFILEINFO *info, uin
     }
     return (void *)1;
 }
+
+/* DestroyIcon: frees an icon handle that SHGetFileInfo handed out, here a libgdiplus bitmap. */
+int DestroyIcon(void *icon)
+{
+    void *gdip = dlopen("libgdiplus.so.0", RTLD_LAZY | RTLD_NOLOAD);
+    if (!gdip) gdip = dlopen("libgdiplus.so", RTLD_LAZY | RTLD_NOLOAD);
+    int (*dispose)(void *) = gdip ? (int (*)(void *))dlsym(gdip, "GdipDisposeImage") : 0;
+    return icon && dispose && dispose(icon) == 0;
+}
