@@ -53,10 +53,11 @@ namespace RALVOVIA.Times.Books
         void NewsSession_NewsSectionRefreshed(NewsSection sender, float newProgress, float imageProgress, float filesProgress)
         {
             // Changes enclosure progress.
-            foreach (EnclosureManagerFragment fragment in Fragments)
+            foreach (object item in Fragments)
             {
+                EnclosureManagerFragment fragment = item as EnclosureManagerFragment;
                 // Only fragments on the current page are updated with progress.
-                if (fragment.PageNumber == this.PageNumber)
+                if (fragment != null && fragment.PageNumber == this.PageNumber)
                 {
                     float progress = NewsSession.ThreadPoolFilesDownload.GetEnclosureProgress(fragment.Enclosure.Id);
                     // Zero or less progress leaves the fragment as it is.
