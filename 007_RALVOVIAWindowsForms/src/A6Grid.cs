@@ -198,8 +198,7 @@ namespace RALVOVIA.Windows.Forms {
             int total = 0;
             A6GridColumn last = null;
             foreach (A6GridColumn gc in columns) {
-                // A hidden column takes no pixels in the header hit test and CellRectangle.
-                if (!gc.Visible) { gc.InternalWidth = 0; continue; }
+                if (!gc.Visible) continue;
                 gc.InternalWidth = (int)(gc.Width > 1 ? gc.Width : factor * gc.Width);
                 total += gc.InternalWidth;
                 if (gc.Width < 1 && last == null) last = gc;
@@ -221,7 +220,7 @@ namespace RALVOVIA.Windows.Forms {
             foreach (A6GridColumn c in columns) {
                 r.Width = c.InternalWidth;
                 if (col-- == 0) break;
-                r.Offset(r.Width, 0);
+                if (c.Visible) r.Offset(r.Width, 0);
             }
             return r;
         }
@@ -350,6 +349,7 @@ namespace RALVOVIA.Windows.Forms {
                     int last = 0;
                     foreach (A6GridColumn c in columns)
                     {
+                        if (!c.Visible) { columnNbr++; continue; }
                         last += c.InternalWidth;
                         if (e.X <= last)
                             break;
