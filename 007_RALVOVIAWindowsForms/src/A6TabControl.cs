@@ -42,6 +42,8 @@ namespace RALVOVIA.Windows.Forms
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
 			base.OnSelectedIndexChanged(e);
+			if (SelectedIndex < 0)
+				return;
 			Control c = Controls[SelectedIndex];
 			// Removing before adding keeps the handler attached once however often the page is
 			// selected.
