@@ -32,7 +32,8 @@ namespace RALVOVIA.Windows.Forms {
         public void Paste() {
             // With autoConvert true, clipboard data that cannot become text yields null, and
             // nothing is pasted.
-            string val = (string)Clipboard.GetDataObject().GetData(DataFormats.Text, true);
+            IDataObject data = Clipboard.GetDataObject();
+            string val = data == null ? null : (string)data.GetData(DataFormats.Text, true);
             // MaxLength 0 means no limit. Otherwise the length after replacing the selection is
             // checked: 8 characters with 2 selected plus 4 pasted is 10.
             if (val != null && (MaxLength == 0 || TextLength - SelectionLength + val.Length <= MaxLength))
