@@ -102,8 +102,8 @@ namespace RALVOVIA.Windows.Forms
 			if (items.Count == 0)
 				item = new ImageComboItem(Name, null);
 			else
-				item = items[selection];
-			int textlen = (int)g.MeasureString(item.Text, Font).Width;
+				item = items[selection = Math.Min(selection, items.Count - 1)];
+			int textlen = (int)Math.Ceiling(g.MeasureString(item.Text, Font).Width);
 			Rectangle imgrect, textrect, trirect;
 			Rectangle r = ClientRectangle;
 			int px;
