@@ -122,7 +122,7 @@ namespace RALVOVIA.Windows.Forms
 			bool ftime = false;
 			// The first pass drops one character and appends "…"; later passes drop two (the
 			// ellipsis and one more). For example, "Hello" becomes "Hell…", then "Hel…".
-			while (!wrap && (g.MeasureString(text, font).Width > r.Width)) {
+			while (!wrap && text.Length > (ftime ? 1 : 0) && (g.MeasureString(text, font).Width > r.Width)) {
 				text = text.Substring(0, text.Length - (ftime ? 2 : 1)) + "…";
 				ftime = true;
 			}
