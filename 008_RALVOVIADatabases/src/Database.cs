@@ -406,6 +406,7 @@ namespace RALVOVIA.Databases
                 record.Write(mBufferWriter);
                 int offset = mLastFile.Write(record.Id, record.Signature, mBuffer);
 
+                recInfo.File.AddRecordFragmentation(recInfo.DataLength);
                 mRecords[record.Id] = new RecordInfo(mLastFile, record.Signature, offset, (int)mBuffer.Length);
             }
         }
