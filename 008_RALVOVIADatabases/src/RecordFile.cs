@@ -66,11 +66,12 @@ namespace RALVOVIA.Databases
       
       /// <summary>
       /// Starts a new file with a start action. OpenOrCreate does not truncate, so an existing file
-      /// keeps its old bytes and the start action is appended at its end.
+      /// is emptied before the start action is written.
       /// </summary>
       internal RecordFile(string filepath, int version, int baseRecId)
          : this(filepath)
       {
+         mFile.SetLength(0);
          WriteStartAction(version, baseRecId);
       }
 
