@@ -52,7 +52,8 @@ namespace RALVOVIA.Times.Engine
 				try
 				{
 					using(MemoryStream ms =new MemoryStream(r.ReadBytes(bsize)))
-						mImage = new Bitmap(ms);
+					using(Bitmap decoded = new Bitmap(ms))
+						mImage = new Bitmap(decoded);
 				}
 				catch{}
 			}
