@@ -225,6 +225,7 @@ namespace RALVOVIA.Times.Engine
                 if (ns.PreConfiguredId == operation.Attributes["id"].Value)
                 {
                     ns.Delete();
+                    mSectionsCodeCache.Remove(ns.PreConfiguredId); // Update cache.
                     NewsSession.RaiseSectionListChanged();
                     break;
                 }
