@@ -85,8 +85,9 @@ namespace RALVOVIA.Times.Engine
 				if(imageLength > 0)
 				{
 					using(MemoryStream imageStream = new MemoryStream(r.ReadBytes(imageLength)))
+					using(Bitmap streamImage = new Bitmap(imageStream))
 					{
-						mImage = new Bitmap(imageStream);
+						mImage = new Bitmap(streamImage);
 					}
 				}
 			}
