@@ -20,7 +20,7 @@ namespace RALVOVIA.Times.Engine
 				try{
 					mOnlineStatus = DownloadedState.Downloading;
 
-					string ext = Path.GetExtension( mUrl );
+					string ext = Path.GetExtension( mUrl.Split( '?', '#' )[0] );
 					if( ext == string.Empty )
 						ext = DefaultExtension;
 
