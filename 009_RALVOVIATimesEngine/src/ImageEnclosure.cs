@@ -67,7 +67,7 @@ namespace RALVOVIA.Times.Engine
                 // remote url.
                 if (OnlineStatus == DownloadedState.Downloaded)
                 {
-                    string ext = Path.GetExtension(mUrl);
+                    string ext = Path.GetExtension(mUrl.Split('?', '#')[0]);
                     // A url with no extension, such as one ending in a query path, falls back to
                     // DefaultExtension so the local file still gets one.
                     if (ext.Length == 0)
@@ -120,7 +120,10 @@ namespace RALVOVIA.Times.Engine
                     {
                         // The bitmap is built from a memory stream that is disposed straight
                         // after, so the image must not depend on the stream staying open.
-                        mImage = new Bitmap(inputStream);
+                        using (Bitmap loaded = new Bitmap(inputStream))
+                        {
+                            mImage = new Bitmap(loaded);
+                        }
                     }
                 }
             }
