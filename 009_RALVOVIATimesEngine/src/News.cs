@@ -178,7 +178,8 @@ namespace RALVOVIA.Times.Engine
 
 				if( value > 0 ){
 					NewsChannel channel = NewsChannel;
-					Bookmark bookmark = new Bookmark( this, NewsSection.Title, ( channel == null ) ? string.Empty : channel.Title, ( channel == null ) ? string.Empty : channel.Url );
+					NewsSection section = NewsSection;
+					Bookmark bookmark = new Bookmark( this, ( section == null ) ? string.Empty : section.Title, ( channel == null ) ? string.Empty : channel.Title, ( channel == null ) ? string.Empty : channel.Url );
 					bookmark.Create( Database );
 				}else{
 					Bookmark bookmark = Database.Records<Bookmark>( Bookmark.IDX_NEWSID, Id )[0];
