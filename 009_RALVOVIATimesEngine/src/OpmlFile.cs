@@ -375,10 +375,10 @@ namespace RALVOVIA.Times.Engine
 			e.InnerXml = Options.BloglineRememberMe.ToString();
 			head.AppendChild(e);
 			e = doc.CreateElement(SETTINGS_BlogLineEMail);
-			e.InnerXml = Options.BlogLineEMail;
+			e.InnerText = Options.BlogLineEMail;
 			head.AppendChild(e);
 			e = doc.CreateElement(SETTINGS_BlogLinePassword);
-			e.InnerXml = Options.BlogLinePassword;
+			e.InnerText = Options.BlogLinePassword;
 			head.AppendChild(e);
 			e = doc.CreateElement(SETTINGS_AllowAutomaticCommunication);
 			e.InnerXml = Options.AllowAutomaticCommunication.ToString();
@@ -477,10 +477,10 @@ namespace RALVOVIA.Times.Engine
 						Options.BloglineRememberMe = Boolean.Parse(node.InnerXml);
 						break;
 					case SETTINGS_BlogLineEMail:
-						Options.BlogLineEMail = node.InnerXml;
+						Options.BlogLineEMail = node.InnerText;
 						break;
 					case SETTINGS_BlogLinePassword:
-						Options.BlogLinePassword = node.InnerXml;
+						Options.BlogLinePassword = node.InnerText;
 						break;
 					case SETTINGS_AllowAutomaticCommunication:
 						Options.AllowAutomaticCommunication = Boolean.Parse(node.InnerXml);
