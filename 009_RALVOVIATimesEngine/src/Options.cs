@@ -57,12 +57,12 @@ namespace RALVOVIA.Times.Engine
         private static bool mInitialConfiguration = false;
         private static NewsSortOrder? mNewsSortOrder = null;
         /// <summary>
-        /// Unlike the other cached options these three start non-null, so their getters never read
-        /// the registry and return the initial value until the setter is called.
+        /// Like the other cached options these three start null, so their getters read the
+        /// registry on first access.
         /// </summary>
-        private static bool? mMediaManagerShowDownloadedOnly = false;
-        private static bool? mDisplayBookmarkNote = true;
-        private static bool? mSingleClickOpenBrowser = false;
+        private static bool? mMediaManagerShowDownloadedOnly = null;
+        private static bool? mDisplayBookmarkNote = null;
+        private static bool? mSingleClickOpenBrowser = null;
         private static string mAppVersion = null;
         // Nombre de jours de période d'essai
         public const int TRIAL_PERIOD = 15;
