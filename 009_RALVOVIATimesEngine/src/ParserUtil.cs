@@ -52,7 +52,7 @@ namespace RALVOVIA.Times.Engine
                     // read as hex 0x41 = 65, the character 'A'.
                     string charCodeStr = content.Substring(endPos + 2, startPos - endPos - 2);
                     // after '&#' we can find 'x' indicating hexdecimal representation
-                    if (charCodeStr.StartsWith("x"))
+                    if (charCodeStr.StartsWith("x") || charCodeStr.StartsWith("X"))
                         charCode = Int32.Parse(charCodeStr.Substring(1), System.Globalization.NumberStyles.AllowHexSpecifier);
                     else
                         charCode = Convert.ToInt32(charCodeStr);
