@@ -149,11 +149,14 @@ namespace RALVOVIA.Times.Engine
 			// Description is usually only a summary if conent:encoded exists
 			bool ignoreDescription = false; 
 
-			// When process is false the loop ends at once, so the reader stays at the item start.
-			while(reader.Read() && process != false)
+			// When process is false the item's children are read past unparsed, up to the item end tag.
+			while(reader.Read())
 			{
 				if(reader.NodeType == XmlNodeType.EndElement && reader.Name.ToLower() == "item")
 					break;
+
+				if(!process)
+					continue;
 
 				if(reader.NodeType != XmlNodeType.Comment)
 				{
