@@ -131,9 +131,9 @@ namespace RALVOVIA.Times.Engine
             bool descriptionLoaded = false;
 
             bool valid = true;
-            // The loop stops once a duplicate guid is seen, so elements after guid in that item
-            // are not read.
-            while (reader.Read() && valid != false)
+            // A duplicate guid marks the item invalid; the loop still reads up to the item's
+            // closing tag.
+            while (reader.Read())
             {
                 if (reader.NodeType == XmlNodeType.EndElement && reader.Name.ToLower() == "item")
                     break;
