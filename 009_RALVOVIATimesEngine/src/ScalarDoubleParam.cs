@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 
 namespace RALVOVIA.Times.Engine
@@ -18,9 +19,9 @@ namespace RALVOVIA.Times.Engine
         {
             XmlElement valueElement = base.GetValueElement(requestDocument);
             XmlElement eDoubleValue = requestDocument.CreateElement("double");
-            // Uses the current culture, so on devices whose decimal separator is a comma, 1.5 is
-            // written as "1,5".
-            eDoubleValue.InnerXml = mValue.ToString();
+            // Uses the invariant culture, so 1.5 is always written as "1.5" regardless of the
+            // device's decimal separator.
+            eDoubleValue.InnerXml = mValue.ToString(CultureInfo.InvariantCulture);
             valueElement.AppendChild(eDoubleValue);
 
             return valueElement;
