@@ -102,9 +102,9 @@ namespace RALVOVIA.Times.Engine
                     }
                 }
 
-                // The offset is set from this page's count and not added to the previous one. For
-                // example, after 125 ids the next start is 126, whichever page this was.
-                mCurrentStartResults = ids.Count + 1;
+                // The offset advances by this page's count. For example, after a first page of
+                // 125 ids the next start is 125.
+                mCurrentStartResults += ids.Count;
                 return (GetFeedInfo(ids));
             }
         }
