@@ -470,29 +470,35 @@ namespace RALVOVIA.Times.Engine
             float mult = 1f;
             float f = NewsSession.ThreadPoolRefresh.GetSectionRefreshProgress(sectionId);
 
-            // mProgressInfo is read and changed here without the locks that other methods hold.
-            if (mProgressInfo.ContainsKey(sectionId))
+            // mProgressInfo is read and changed here under mRunning, the inner lock held elsewhere.
+            lock (mRunning)
             {
-                mult = mProgressInfo[sectionId].GetProgress();
+                if (mProgressInfo.ContainsKey(sectionId))
+                {
+                    mult = mProgressInfo[sectionId].GetProgress();
 
-                if (mult == 1f)
-                    mProgressInfo.Remove(sectionId);
-            }
-            else if (f == 1f)
-            {
-                mult = 1f;
-            }
-            else
-            {
-                mult = 0f;
+                    if (mult == 1f)
+                        mProgressInfo.Remove(sectionId);
+                }
+                else if (f == 1f)
+                {
+                    mult = 1f;
+                }
+                else
+                {
+                    mult = 0f;
+                }
             }
             return (mult * f);
         }
 
         public float GetEnclosureProgress(int enclosureId)
         {
-            if (mEnclosuresProgress.ContainsKey(enclosureId))
-                return mEnclosuresProgress[enclosureId];
+            lock (mRunning)
+            {
+                if (mEnclosuresProgress.ContainsKey(enclosureId))
+                    return mEnclosuresProgress[enclosureId];
+            }
 
             // we may get this when the enc is done processing and this function is being called
             T rec = NewsSession.Database.GetRecord<T>(enclosureId);
@@ -541,10 +547,11 @@ namespace RALVOVIA.Times.Engine
                         if (mRunning.ContainsKey(enclosureId))
                             mRunning.Remove(enclosureId);
 
-                        // This throws if the section's info was already removed, for example by
-                        // AbortAll or after the progress was read. In that case no queued job
-                        // starts and only the catch sends the signal.
-                        mProgressInfo[newsSectionId].IncrementTotalProcessed();
+                        // If the section's info was already removed, for example by AbortAll or
+                        // after the progress was read, the count is skipped and the next queued
+                        // job still starts.
+                        if (mProgressInfo.ContainsKey(newsSectionId))
+                            mProgressInfo[newsSectionId].IncrementTotalProcessed();
 
                         if (mEnclosuresProgress.ContainsKey(enclosureId))
                             mEnclosuresProgress.Remove(enclosureId);
