@@ -134,7 +134,7 @@ namespace RALVOVIA.Times.Engine
                                         break;
                                     case "logo": // image in atom only
                                         if (channel.ChannelType == ChannelType.Atom)
-                                            channel.ImageUrl = reader.Value;
+                                            channel.ImageUrl = reader.ReadString();
                                         break;
                                     case "entry": // atom
                                     case "item":
@@ -232,6 +232,8 @@ namespace RALVOVIA.Times.Engine
                         throw webException;
                     }
                 }
+                else
+                    downloadErrored = true;
             }
             catch (Exception)
             {
