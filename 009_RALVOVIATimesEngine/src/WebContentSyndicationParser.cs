@@ -41,7 +41,7 @@ namespace RALVOVIA.Times.Engine
 					mNewsGuid = new Dictionary<string, News>();
 					RecordList<News> newsList = mChannel.Database.Records<News>( News.IDX_CHANNEL_ID, mChannel.Id );
 					foreach( News news in newsList ){
-						mNewsGuid.Add( news.Guid, news );
+						mNewsGuid[ news.Guid ] = news;
 					}
 	
 	
