@@ -140,8 +140,8 @@ namespace RALVOVIA.Times.Engine
 
 			try
 			{
-				// An exception from any parameter drops the whole params element, so the call is
-				// sent without parameters.
+				// An exception from any parameter propagates to the caller, so the call is not
+				// sent.
 				foreach(XmlRpcParam param in mParams) 
 				{
 					XmlElement paramElement = mDocument.CreateElement("param");
@@ -151,7 +151,7 @@ namespace RALVOVIA.Times.Engine
 
 				mDocument.DocumentElement.AppendChild(paramsElement);
 			}
-			catch{}
+			catch{ throw; }
 		}
 
 		private byte[] CreateRequestData()
