@@ -38,7 +38,10 @@ namespace RALVOVIA.Times.Engine
 				{
 					memStream.Position = 0;
 					streamReader = new StreamReader(memStream, Encoding.GetEncoding(Options.DefaultEncoding), true);
-					xmlReader = XmlReader.Create(streamReader);
+					XmlReaderSettings probeSettings = new XmlReaderSettings();
+					probeSettings.DtdProcessing = DtdProcessing.Ignore;
+					probeSettings.XmlResolver = null;
+					xmlReader = XmlReader.Create(streamReader, probeSettings);
 					// A first pass reads only the declaration to find the encoding, and stops at
 					// the first entry or item.
 					encoding = XmlFactory.GetEncoding(xmlReader);
