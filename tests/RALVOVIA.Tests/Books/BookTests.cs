@@ -23,13 +23,13 @@ namespace RALVOVIA.Tests.Books
             protected override void Build() { new Html(this, html, font, false, alignment); }
         }
 
-        static List<Word> LaidOut(string html, ParagraphAlignment alignment, int width)
+        static List<Word> LaidOut(string html, ParagraphAlignment alignment, int width, int left = 0)
         {
             Book book = new HtmlBook(html, alignment);
             using (Bitmap bmp = new Bitmap(1, 1))
             using (Graphics g = Graphics.FromImage(bmp))
             {
-                book.Build(new Rectangle(0, 0, width, 400), g);
+                book.Build(new Rectangle(left, 0, width, 400), g);
             }
             List<Word> words = new List<Word>();
             book.ScanSubfragments(f => { if (f is Word) words.Add((Word)f); return true; });
@@ -82,6 +82,17 @@ namespace RALVOVIA.Tests.Books
             Assert.Equal(200f, w[1].RectangleF.Right, 0);
             Assert.Equal(200f, w[2].RectangleF.Right, 0);
             Assert.True(w[0].RectangleF.Left > 100);
+            // A page that starts right of the book's left edge ends its first line at its own right edge.
+            w = LaidOut("<p>one two</p>", ParagraphAlignment.Right, 200, 20);
+            Assert.Equal(220f, w[1].RectangleF.Right, 0);
+        }
+
+        [Fact]
+        public void EveryParagraphButTheFirstGetsTheSameGap()
+        {
+            List<Word> w = LaidOut("<p>one</p><p>two</p><p>three</p>", ParagraphAlignment.Left, 200);
+            Assert.Equal(w[2].RectangleF.Top - w[1].RectangleF.Top, w[1].RectangleF.Top - w[0].RectangleF.Top, 1);
+            Assert.Equal(0f, w[0].RectangleF.Top, 0);
         }
 
         [Fact]
