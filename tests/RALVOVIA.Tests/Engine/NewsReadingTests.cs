@@ -125,6 +125,25 @@ namespace RALVOVIA.Tests.Engine
         }
 
         [Fact]
+        public void KnownAndRepeatedRssItemsLeaveTheRefreshWhole()
+        {
+            // The guid comes first here, so a known item's title and link follow it.
+            Func<string[], string> feed = titles => string.Format(Rss, string.Concat(titles.Select(t =>
+                string.Format(@"<item><guid>{0}</guid><title>{0}</title><link>http://127.0.0.1/{0}</link></item>", t))));
+            using (new EngineSession())
+            using (var server = new FeedServer())
+            {
+                NewsChannel channel = AddChannel(server, "feed.rss", feed(new[] { "First", "First" }));
+                server.Put("feed.rss", feed(new[] { "Second", "First", "First" }));
+                DateTime before = DateTime.Now;
+                channel.Refresh();
+                channel = EngineSession.WaitRefreshed(channel.Id, before);
+                Assert.Contains("Second", NewsOf(channel).Select(n => n.Title));
+                Assert.Equal("http://127.0.0.1/", channel.Link);
+            }
+        }
+
+        [Fact]
         public void ChannelMovedToAnotherSection()
         {
             using (new EngineSession())
