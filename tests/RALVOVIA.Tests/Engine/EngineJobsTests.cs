@@ -65,6 +65,8 @@ namespace RALVOVIA.Tests.Engine
                     exported = Subscriptions();
                     OpmlFile.Export(file);
                 }
+                // An OPML file may declare a DOCTYPE; the import reads past it.
+                File.WriteAllText(file, File.ReadAllText(file).Replace("<opml", "<!DOCTYPE opml>\n<opml"));
                 using (new EngineSession())
                 {
                     Assert.Equal(3, OpmlFile.Import(file, string.Empty, string.Empty));
