@@ -125,6 +125,17 @@ namespace RALVOVIA.Tests.TimesDialogs
                         Ui.WaitFor(() => NewsSession.Database.GetRecord<FileEnclosure>(big.Id).OnlineStatus == DownloadedState.Downloaded);
                         Assert.Equal(1000000, new FileInfo(bigFile).Length);
 
+                        // Protected from the menu, then unprotected from the list's menu after the menu was opened on the clip.
+                        Ui.Click(m, "mnuMenu_Popup");
+                        Ui.Click(m, "mniProtectUnprotect_Click");
+                        Assert.True(NewsSession.Database.GetRecord<FileEnclosure>(big.Id).Protected);
+                        select("clip.mp3");
+                        Ui.Click(m, "mnuMenu_Popup");
+                        select("big.mp3");
+                        Ui.Click(m, "listContextMenu_Popup");
+                        Ui.Click(m, "mniProtectUnprotect_Click");
+                        Assert.False(NewsSession.Database.GetRecord<FileEnclosure>(big.Id).Protected);
+
                         // The book rebuilt by the delete lists the clip no more.
                         select("clip.mp3");
                         Ui.Click(m, "mniDelete_Click");
