@@ -97,6 +97,9 @@ namespace RALVOVIA.Tests.TimesDialogs
                 ui.On<EditSectionDialog>(e =>
                 {
                     Ui.Get<A6TextBox>(e, "edtTitle").Text = "Mine";
+                    // A section with no channel yet can be deleted from its menu.
+                    Ui.Click(e, "mnuMenu_Popup");
+                    Assert.True(Ui.Get<MenuItem>(e, "mniDeleteSection").Enabled);
                     Ui.Click(e, "mniNewSourceFromUrl_Click");
                     Ui.Click(e, "mniNewSourceFromUrl_Click");
                     SelectChannel(e);
