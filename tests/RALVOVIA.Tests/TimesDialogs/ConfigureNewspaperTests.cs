@@ -299,6 +299,14 @@ namespace RALVOVIA.Tests.TimesDialogs
                     }
                     Assert.Equal(Ui.Text("InvalidPortMsgText"), ui.Messages.Last());
                     Assert.Equal(3128, ApplicationOptions.ProxyPort);
+
+                    // The first-start wizard's proxy step saves an emptied port as 80, as the options do.
+                    using (var step = new ProxySetupStep())
+                    {
+                        Ui.Get<A6TextBox>(step, "txtPort").Text = "";
+                        step.Save();
+                    }
+                    Assert.Equal(80, ApplicationOptions.ProxyPort);
                 }
                 finally
                 {
