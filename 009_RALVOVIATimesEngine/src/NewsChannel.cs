@@ -432,7 +432,7 @@ namespace RALVOVIA.Times.Engine
         {
             get
             {
-                RecordList<News> allNews = Database.Records<News>(0, this.Id);
+                RecordList<News> allNews = Database.Records<News>(Engine.News.IDX_CHANNEL_ID, this.Id);
                 return allNews.Restrict(2, 0L).Count;
             }
         }
@@ -444,7 +444,7 @@ namespace RALVOVIA.Times.Engine
         {
             get
             {
-                return Database.Records<News>(0, this.Id).Count;
+                return Database.Records<News>(Engine.News.IDX_CHANNEL_ID, this.Id).Count;
             }
         }
 
@@ -563,17 +563,17 @@ namespace RALVOVIA.Times.Engine
         {
             get
             {
-                RecordList<News> allNews = Database.Records<News>(0, this.Id);
+                RecordList<News> allNews = Database.Records<News>(Engine.News.IDX_CHANNEL_ID, this.Id);
                 if (Options.ShowBrowsedNews)
                 {
-                    allNews.Sort(1, System.ComponentModel.ListSortDirection.Descending);
+                    allNews.Sort(Engine.News.IDX_PUBDATE, System.ComponentModel.ListSortDirection.Descending);
                     return allNews;
                 }
                 else
                 {
-                    RecordList<News> notSeen = Database.Records<News>(2, 0L);
+                    RecordList<News> notSeen = Database.Records<News>(Engine.News.IDX_STATE, (long)NewsState.New);
                     RecordList<News> searchResults = allNews.Intersection(notSeen);
-                    searchResults.Sort(1, System.ComponentModel.ListSortDirection.Descending);
+                    searchResults.Sort(Engine.News.IDX_PUBDATE, System.ComponentModel.ListSortDirection.Descending);
                     return searchResults;
                 }
             }

@@ -82,12 +82,12 @@ namespace RALVOVIA.Times.Engine
             {
                 // Index-based lookup first narrows to this section, then to channels whose
                 // selected index equals 1.
-                RecordList<NewsChannel> all = this.Database.Records<NewsChannel>((int)NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
-                return all.Restrict((int)NewsChannel.IDX_SELECTED, 1L);
+                RecordList<NewsChannel> all = this.Database.Records<NewsChannel>(NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
+                return all.Restrict(NewsChannel.IDX_SELECTED, 1L);
             }
             else
             {
-                return this.Database.Records<NewsChannel>((int)NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
+                return this.Database.Records<NewsChannel>(NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
             }
         }
        /// <summary>
@@ -100,7 +100,7 @@ namespace RALVOVIA.Times.Engine
             get
             {
                 // list of newschannels retrieved from db
-                List<NewsChannel> list = new List<NewsChannel>(Database.Records<NewsChannel>((int)NewsChannel.IDX_NEWS_SECTION_ID, Id));
+                List<NewsChannel> list = new List<NewsChannel>(Database.Records<NewsChannel>(NewsChannel.IDX_NEWS_SECTION_ID, Id));
                 // A leading space sorts before letters in ordinal terms, so selected channels come
                 // first, each group in title order.
                 list.Sort(delegate(NewsChannel o1, NewsChannel o2)
@@ -150,13 +150,13 @@ namespace RALVOVIA.Times.Engine
         /// </summary>
         public bool ContainsSelectedChannel()
         {
-            RecordList<NewsChannel> channels = this.Database.Records<NewsChannel>((int)NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
+            RecordList<NewsChannel> channels = this.Database.Records<NewsChannel>(NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
             // An empty section returns early without running the restrict step.
             if (channels.Count == 0)
             {
                 return false;
             }
-            return channels.Restrict((int)NewsChannel.IDX_SELECTED, 1L).Count > 0;
+            return channels.Restrict(NewsChannel.IDX_SELECTED, 1L).Count > 0;
         }
 
         /// <summary>
@@ -183,11 +183,10 @@ namespace RALVOVIA.Times.Engine
         {
             get
             {
-                RecordList<NewsChannel> channels = Database.Records<NewsChannel>((int)NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
-                // Index 0 of a News record holds its channel id, and index 2 is restricted to 0 to
-                // count news not yet seen.
-                RecordList<News> allNews = Database.Records<News>(0, channels.InternalRecordIds);
-                return allNews.Restrict(2, 0L).Count;
+                RecordList<NewsChannel> channels = Database.Records<NewsChannel>(NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
+                // News of the channels, restricted to the state New to count news not yet seen.
+                RecordList<News> allNews = Database.Records<News>(News.IDX_CHANNEL_ID, channels.InternalRecordIds);
+                return allNews.Restrict(News.IDX_STATE, (long)NewsState.New).Count;
             }
         }
 
@@ -198,8 +197,8 @@ namespace RALVOVIA.Times.Engine
         {
             get
             {
-                RecordList<NewsChannel> channels = Database.Records<NewsChannel>((int)NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
-                return Database.Records<News>(0, channels.InternalRecordIds).Count;
+                RecordList<NewsChannel> channels = Database.Records<NewsChannel>(NewsChannel.IDX_NEWS_SECTION_ID, this.Id);
+                return Database.Records<News>(News.IDX_CHANNEL_ID, channels.InternalRecordIds).Count;
             }
         }
         /// <summary>

@@ -790,7 +790,7 @@ namespace RALVOVIA.Times.Engine
 
                 if (differedCheck)
                 {
-                    RecordList<NewsChannel> channels = mDb.Records<NewsChannel>(2, 1L);
+                    RecordList<NewsChannel> channels = mDb.Records<NewsChannel>(NewsChannel.IDX_SELECTED, 1L);
 
                     foreach (NewsChannel channel in channels)
                         channel.PushRefresh();

@@ -292,7 +292,7 @@ namespace RALVOVIA.Times.Engine
 					e4 = doc.CreateElement("outline");
 					e4.SetAttribute("text", s.Title);
 					e4.SetAttribute("type", "rss");
-					foreach(NewsChannel c in NewsSession.Database.Records<NewsChannel>(0, (long)s.Id))
+					foreach(NewsChannel c in NewsSession.Database.Records<NewsChannel>(NewsChannel.IDX_NEWS_SECTION_ID, (long)s.Id))
 					{
 						if (c.Selected)
 						{
