@@ -71,8 +71,8 @@ namespace RALVOVIA.Times.Engine
         {
             // A Ttl of zero is treated as unset and becomes 60. A nonzero Ttl already on the
             // channel is kept.
-            if (mChannel.Ttl == 0)
-                mChannel.Ttl = 60; // default value for ttl
+            if (mChannel.Ttl == NewsSession.UndefinedTtl)
+                mChannel.Ttl = NewsSession.DefaultTtl;
 
             // set language
             if (reader.GetAttribute("xml:lang") != null)

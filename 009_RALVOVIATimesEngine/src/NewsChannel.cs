@@ -69,7 +69,7 @@ namespace RALVOVIA.Times.Engine
         /// <summary>
         /// Minutes between refreshes; 0 makes the channel due on every check.
         /// </summary>
-        private int mTtl = 60;
+        private int mTtl = NewsSession.DefaultTtl;
         /// <summary>
         /// -1 until the channel is assigned to a section.
         /// </summary>
@@ -86,7 +86,7 @@ namespace RALVOVIA.Times.Engine
         private bool mSignaled = false;
         private bool mDownloadsImages = true;
         private bool mOverridesRefreshOptions = false;
-        private int mMaxEnclosureSize = 10;
+        private int mMaxEnclosureSize = CST.DEFAULT_MAX_ENCLOSURE_SIZE;
         private bool mFullContent = false;
 
         /// <summary>
@@ -648,7 +648,7 @@ namespace RALVOVIA.Times.Engine
             // minutes is earlier than now. For example, with an update at 10:00 and a TTL of 60,
             // it becomes due just after 11:00. With a never-updated channel (MinValue) it is
             // always due.
-            bool retVal = (mTtl == 0 || (mLastUpdated.AddMinutes(mTtl).CompareTo(DateTime.Now) < 0));
+            bool retVal = (mTtl == NewsSession.UndefinedTtl || (mLastUpdated.AddMinutes(mTtl).CompareTo(DateTime.Now) < 0));
             return retVal;
         }
 

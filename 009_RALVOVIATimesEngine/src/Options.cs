@@ -588,7 +588,7 @@ namespace RALVOVIA.Times.Engine
             get
             {
                 if (mMaxEnclosureSize == null)
-                    mMaxEnclosureSize = Convert.ToInt32(GetOption("MaxEnclosureSize", 10));
+                    mMaxEnclosureSize = Convert.ToInt32(GetOption("MaxEnclosureSize", CST.DEFAULT_MAX_ENCLOSURE_SIZE));
                 return (int)mMaxEnclosureSize;
             }
             set

@@ -24,8 +24,8 @@ namespace RALVOVIA.Times.Engine
 			try
 			{
 				// Process channel attributes
-				if(mChannel.Ttl==0)
-					mChannel.Ttl = 60;
+				if(mChannel.Ttl==NewsSession.UndefinedTtl)
+					mChannel.Ttl = NewsSession.DefaultTtl;
 
 				while(reader.Read())
 				{

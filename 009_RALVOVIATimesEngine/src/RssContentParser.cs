@@ -79,7 +79,7 @@ namespace RALVOVIA.Times.Engine
                             case "ttl":
                                 // The first ttl wins. Non-numeric text throws and is wrapped as an
                                 // invalid-document error.
-                                if (mChannel.Ttl == 0)
+                                if (mChannel.Ttl == NewsSession.UndefinedTtl)
                                     mChannel.Ttl = Convert.ToInt32(reader.ReadString().Trim());
                                break;
                             case "image":
@@ -109,8 +109,8 @@ namespace RALVOVIA.Times.Engine
                     }
                 }
                 // Falls back to a 60 when the feed gives no ttl or gives 0.
-                if (mChannel.Ttl == 0)
-                    mChannel.Ttl = 60;
+                if (mChannel.Ttl == NewsSession.UndefinedTtl)
+                    mChannel.Ttl = NewsSession.DefaultTtl;
             }
             catch (Exception e)
             {

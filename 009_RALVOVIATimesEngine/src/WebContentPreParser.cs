@@ -153,8 +153,8 @@ namespace RALVOVIA.Times.Engine
                             if (channel.ImageUrl.Length > 0)
                                 channel.Image = ImagesProcessorEngine.AcquireImage(channel.ImageUrl);
 
-                            if (channel.Ttl == 0)
-                                channel.Ttl = 60;
+                            if (channel.Ttl == NewsSession.UndefinedTtl)
+                                channel.Ttl = NewsSession.DefaultTtl;
 
                             return channel;
                         }
@@ -264,7 +264,7 @@ namespace RALVOVIA.Times.Engine
                     newChannel.LastUpdated = channel.LastUpdated;
                     newChannel.PubDate = channel.PubDate;
                     // A 0 ttl is stored as 60.
-                    newChannel.Ttl =  channel.Ttl == 0 ? 60 : channel.Ttl;
+                    newChannel.Ttl =  channel.Ttl == NewsSession.UndefinedTtl ? NewsSession.DefaultTtl : channel.Ttl;
                     newChannel.Url = channel.Url;
                     newChannel.DownloadsImages = channel.DownloadsImages;
                     newChannel.Update();
