@@ -56,7 +56,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
 			else
 				webRequest.Credentials = CredentialCache.DefaultCredentials;
 
-			System.Net.ServicePointManager.CertificatePolicy = new TrustAllCertificatePolicy();
+			System.Net.ServicePointManager.CertificatePolicy = new ValidCertificatePolicy();
 			webRequest.AllowAutoRedirect = true;
 			webRequest.Timeout = Options.HttpWebRequestTimeout;
 			webRequest.UserAgent = Options.UserAgent;
@@ -245,7 +245,7 @@ namespace RALVOVIA.NewsAgent.NewsEngine
 				else
 					request.Credentials = CredentialCache.DefaultCredentials;
 
-				System.Net.ServicePointManager.CertificatePolicy = new TrustAllCertificatePolicy();
+				System.Net.ServicePointManager.CertificatePolicy = new ValidCertificatePolicy();
 				request.AllowAutoRedirect = true;
 				request.KeepAlive = false;
 				request.Timeout = Options.HttpWebRequestTimeout;

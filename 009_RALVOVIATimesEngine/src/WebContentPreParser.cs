@@ -331,7 +331,7 @@ namespace RALVOVIA.Times.Engine
 
             // Sets the process-wide certificate policy and affects every later HTTPS request, not
             // just this one.
-            ServicePointManager.CertificatePolicy = new TrustAllCertificatePolicy();
+            ServicePointManager.CertificatePolicy = new ValidCertificatePolicy();
 
             webRequest.AllowAutoRedirect = true;
             webRequest.Timeout = ApplicationOptions.HttpWebRequestTimeout;
@@ -343,9 +343,9 @@ namespace RALVOVIA.Times.Engine
         }
     }
 
-    public class TrustAllCertificatePolicy : ICertificatePolicy
+    public class ValidCertificatePolicy : ICertificatePolicy
     {
-        public TrustAllCertificatePolicy()
+        public ValidCertificatePolicy()
         { }
 
         public bool CheckValidationResult(ServicePoint sp, System.Security.Cryptography.X509Certificates.X509Certificate cert, WebRequest req, int problem)

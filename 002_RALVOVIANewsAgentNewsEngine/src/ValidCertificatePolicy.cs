@@ -8,10 +8,10 @@ namespace RALVOVIA.NewsAgent.NewsEngine
 	/// A certificate policy that accepts only certificates
 	/// that passed validation.
 	/// </summary>
-	public class TrustAllCertificatePolicy:
+	public class ValidCertificatePolicy:
 		System.Net.ICertificatePolicy
 	{
-		public TrustAllCertificatePolicy()
+		public ValidCertificatePolicy()
 		{
 		}
 
