@@ -21,11 +21,11 @@ namespace RALVOVIA.Databases
         {
             // Synchronized add and remove lock on this instance, not on mLocker.
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { m += value; }
+            add { mDatabaseProblem += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { m -= value; }
+            remove { mDatabaseProblem -= value; }
         }
-        private DatabaseProblemDelegate m;
+        private DatabaseProblemDelegate mDatabaseProblem;
 
         private List<RecordFile> mFiles;
         private Dictionary<int, RecordInfo> mRecords;
@@ -522,7 +522,7 @@ namespace RALVOVIA.Databases
                 {
                     // Any failure raises DatabaseProblem once and ends the thread. After that no
                     // background compaction happens.
-                    if (m != null) m();
+                    if (mDatabaseProblem != null) mDatabaseProblem();
                     break;
                 }
             }
