@@ -26,9 +26,7 @@ namespace RALVOVIA.Times
 				}
 				
 				// What gets selected is the channel's checkbox title, inside its ChannelSelectorFragment.
-				int id = ((ChannelSelectorFragment)fragment.Container).ChannelId;
-
-				return NewsSession.Database.GetRecord<NewsChannel>(id);
+				return NewsSession.Database.GetRecord<NewsChannel>(((ChannelSelectorFragment)fragment.Container).ChannelId);
 			}
 		}
 

@@ -32,8 +32,7 @@ namespace RALVOVIA.Shopping.Engine
 			mListId = list.Id;
 			mProductId = productId;
 			mDate = list.Date;
-			Product product = list.Database.GetRecord<Product>(productId);
-			foreach (ProductFormat format in product.Formats)
+			foreach (ProductFormat format in list.Database.GetRecord<Product>(productId).Formats)
 			{
 				mFormat = format.Name;
 				mUnitPrice = format.Price;
