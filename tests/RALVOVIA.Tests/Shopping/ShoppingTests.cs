@@ -48,7 +48,7 @@ namespace RALVOVIA.Tests.Shopping
             noFlow.Undo();
         }
 
-        static T F<T>(object o, string name)
+        static T Field<T>(object o, string name)
         {
             for (Type t = o.GetType(); t != null; t = t.BaseType)
             {
@@ -103,9 +103,9 @@ namespace RALVOVIA.Tests.Shopping
         {
             var product = new Product();
             var dlg = Shown(new ProductDialog(null, product));
-            F<TextBox>(dlg, "txtName").Text = name;
-            F<CategoryCombo>(dlg, "category").Category = category;
-            A6Grid grid = F<A6Grid>(dlg, "gridFormats");
+            Field<TextBox>(dlg, "txtName").Text = name;
+            Field<CategoryCombo>(dlg, "category").Category = category;
+            A6Grid grid = Field<A6Grid>(dlg, "gridFormats");
             for (int i = 0; i < formats.Length; i += 2)
             {
                 Call(dlg, "mnuNewFormat_Click");
@@ -122,23 +122,22 @@ namespace RALVOVIA.Tests.Shopping
             NewProduct("Milk", Category.Food, "1 l", 1.10, "6 x 1 l", 6.00);
             NewProduct("Bread", Category.Food, "Loaf", 2.50);
             var dlg = Shown(new ShoppingListDialog(null, new ShoppingList()));
-            F<TextBox>(dlg, "txtName").Text = "Weekly";
+            Field<TextBox>(dlg, "txtName").Text = "Weekly";
             WhenShown(f => f is ProductSelectorDialog, f => {
-                A6Grid pick = F<A6Grid>(f, "grid");
+                A6Grid pick = Field<A6Grid>(f, "grid");
                 Press(pick, 0, 1);
                 Press(pick, 1, 1);
                 Call(f, "mnuDone_Click");
             });
             Call(dlg, "mnuNewItem_Click");
             Assert.Null(failure);
-            A6Grid grid = F<A6Grid>(dlg, "grid");
+            A6Grid grid = Field<A6Grid>(dlg, "grid");
             Assert.Equal(new[] { "Bread", "Milk" }, grid.List.Cast<ShoppingListItem>().Select(i => i.Product.Name));
             Type(grid, 0, 2, "3");
-            var chooseFormat = (Delegate)F<Delegate>(grid.Columns[3], "setDel");
-            chooseFormat.DynamicInvoke(grid.List[1], "6 x 1 l", 1);
+            Field<Delegate>(grid.Columns[3], "setDel").DynamicInvoke(grid.List[1], "6 x 1 l", 1);
             Type(grid, 1, 4, "5.5");
             grid.EditCell(0, 0);
-            Assert.Equal("13.00", F<Control>(dlg, "lblTotal").Text);
+            Assert.Equal("13.00", Field<Control>(dlg, "lblTotal").Text);
             dlg.Close();
 
             ShoppingList list = ShoppingSession.ShoppingLists.Single();
@@ -165,12 +164,12 @@ namespace RALVOVIA.Tests.Shopping
                 item.Create(ShoppingSession.Database);
             }
             var dlg = Shown(new ProductDialog(null, ShoppingSession.Database.GetRecord<Product>(milk.Id)));
-            F<TabControl>(dlg, "tabs").SelectedIndex = 1;
-            Assert.Equal(2, F<A6Grid>(dlg, "gridPrevBuys").List.Count);
-            Assert.Equal("4.40", F<Control>(dlg, "lblTotalPrevBuys").Text);
+            Field<TabControl>(dlg, "tabs").SelectedIndex = 1;
+            Assert.Equal(2, Field<A6Grid>(dlg, "gridPrevBuys").List.Count);
+            Assert.Equal("4.40", Field<Control>(dlg, "lblTotalPrevBuys").Text);
 
-            F<TabControl>(dlg, "tabs").SelectedIndex = 0;
-            F<A6Grid>(dlg, "gridFormats").SelLine = 0;
+            Field<TabControl>(dlg, "tabs").SelectedIndex = 0;
+            Field<A6Grid>(dlg, "gridFormats").SelLine = 0;
             AnswerMessageBox(DialogResult.Yes);
             Call(dlg, "mniDeleteFormat_Click");
             Assert.Equal(new[] { "6 x 1 l" }, milk.Formats.Select(f => f.Name));
@@ -189,16 +188,16 @@ namespace RALVOVIA.Tests.Shopping
                 new ShoppingList { Name = name, Completed = name == "Bakery" }.Create(ShoppingSession.Database);
             Options.ShowCompletedShoppingLists = true;
             var form = Shown(new ShoppingListsForm(null));
-            A6Grid grid = F<A6Grid>(form, "grid");
+            A6Grid grid = Field<A6Grid>(form, "grid");
             Assert.Equal(3, grid.List.Count);
 
-            F<A6CheckBox>(form, "chkShowCompleted").Checked = false;
+            Field<A6CheckBox>(form, "chkShowCompleted").Checked = false;
             Assert.Equal(new[] { "Zoo", "Alpha" }.OrderBy(n => n), grid.List.Cast<ShoppingList>().Select(l => l.Name).OrderBy(n => n));
             // A tap on the first header shown, Date, sorts by it and not by the hidden Completed column.
             typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
             Assert.Equal(1, Options.ShoppingListsSortColumn);
-            F<A6CheckBox>(form, "chkShowCompleted").Checked = true;
+            Field<A6CheckBox>(form, "chkShowCompleted").Checked = true;
             Assert.Equal(3, grid.List.Count);
 
             Press(grid, -1, 2);
@@ -219,7 +218,7 @@ namespace RALVOVIA.Tests.Shopping
             var item = new ShoppingListItem(list, bread.Id) { Quantity = 2, Checked = true };
             item.Create(ShoppingSession.Database);
             var form = Shown(new ShoppingListsForm(null));
-            A6Grid grid = F<A6Grid>(form, "grid");
+            A6Grid grid = Field<A6Grid>(form, "grid");
 
             Call(form, "mniClone_Click");
             var clone = (ShoppingList)grid.SelectedObject;
@@ -245,17 +244,17 @@ namespace RALVOVIA.Tests.Shopping
             NewProduct("Mirror", Category.Home);
             var form = Shown(new ProductsForm(null));
             form.Search();
-            A6Grid grid = F<A6Grid>(form, "grid");
-            F<CategoryCombo>(form, "categoryCombo").Category = Category.Food;
+            A6Grid grid = Field<A6Grid>(form, "grid");
+            Field<CategoryCombo>(form, "categoryCombo").Category = Category.Food;
             Call(form, "categoryCombo_SelectionChanged");
             Assert.Equal(Category.Food, Options.CurrentCategory);
             Assert.Equal(2, grid.List.Count);
-            F<TextBox>(form, "txtSearch").Text = "MIL";
-            Assert.Equal("Milk", ((Product)grid.List.Cast<Product>().Single()).Name);
+            Field<TextBox>(form, "txtSearch").Text = "MIL";
+            Assert.Equal("Milk", grid.List.Cast<Product>().Single().Name);
 
-            F<TextBox>(form, "txtSearch").Text = "";
+            Field<TextBox>(form, "txtSearch").Text = "";
             string shownName = null;
-            WhenShown(f => f is ProductDialog, f => { shownName = F<TextBox>(f, "txtName").Text; F<TextBox>(f, "txtName").Text = "Eggs"; F<CategoryCombo>(f, "category").Category = Category.Food; f.Close(); });
+            WhenShown(f => f is ProductDialog, f => { shownName = Field<TextBox>(f, "txtName").Text; Field<TextBox>(f, "txtName").Text = "Eggs"; Field<CategoryCombo>(f, "category").Category = Category.Food; f.Close(); });
             Call(form, "mnuNew_Click");
             Assert.Null(failure);
             Assert.Equal("Untitled", shownName);
@@ -268,11 +267,11 @@ namespace RALVOVIA.Tests.Shopping
             var titles = new List<string>();
             bool openAfterBlankName = false;
             WhenShown(f => f is ShoppingListDialog, f => {
-                F<TextBox>(f, "txtName").Text = "  ";
+                Field<TextBox>(f, "txtName").Text = "  ";
                 AnswerMessageBox(DialogResult.OK, titles);
                 f.Close();
                 openAfterBlankName = f.Visible;
-                F<TextBox>(f, "txtName").Text = "Party";
+                Field<TextBox>(f, "txtName").Text = "Party";
                 f.Close();
             });
             using (var dlg = new ShoppingListDialog(null, new ShoppingList()))
@@ -301,10 +300,10 @@ namespace RALVOVIA.Tests.Shopping
         {
             var seen = new List<string>();
             WhenShown(f => f is ProductActivationDialog, f => {
-                seen.Add(F<Control>(f, "lblMessage").Text);
-                F<TextBox>(f, "edtCode").Text = "1234-5678";
+                seen.Add(Field<Control>(f, "lblMessage").Text);
+                Field<TextBox>(f, "edtCode").Text = "1234-5678";
                 Call(f, "mnuActivate_Click");
-                seen.Add(F<Control>(f, "lblMessage").Text);
+                seen.Add(Field<Control>(f, "lblMessage").Text);
                 Call(f, "mnuEval_Click");
             });
             var main = new MainForm();
@@ -319,7 +318,7 @@ namespace RALVOVIA.Tests.Shopping
 
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RegKey))
                 key.SetValue("FirstStart", DateTime.UtcNow.AddDays(-15).ToString("o", CultureInfo.InvariantCulture));
-            WhenShown(f => f is ProductActivationDialog, f => { seen.Add(F<MenuItem>(f, "mnuEvaluate").Text); Call(f, "mnuEval_Click"); });
+            WhenShown(f => f is ProductActivationDialog, f => { seen.Add(Field<MenuItem>(f, "mnuEvaluate").Text); Call(f, "mnuEval_Click"); });
             var expired = new MainForm();
             Assert.Equal("Exit", seen[2]);
             Assert.True(expired.IsDisposed);
@@ -330,7 +329,7 @@ namespace RALVOVIA.Tests.Shopping
         {
             string folder = Path.Combine(dataFolder, "chosen");
             Options.DatabaseLocation = Path.Combine(dataFolder, "missing");
-            WhenShown(f => f is DatabaseLocationDialog, f => { F<TextBox>(f, "txtFolder").Text = folder; Call(f, "mnuCreate_Click"); });
+            WhenShown(f => f is DatabaseLocationDialog, f => { Field<TextBox>(f, "txtFolder").Text = folder; Call(f, "mnuCreate_Click"); });
             Assert.True(DatabaseLocationDialog.CheckDatabase(null));
             Assert.True(Database.Exists(folder));
             Assert.Equal(folder, Options.DatabaseLocation);

@@ -41,8 +41,7 @@ namespace RALVOVIA.Tests.TimesDialogs
         /// <summary>Selects the section's one channel, as a tap on its title does.</summary>
         static void SelectChannel(EditSectionDialog e)
         {
-            Book book = Ui.Get<BookControl>(e, "bookControl1").Book;
-            ((MultiFragment)book.Fragments.OfType<ChannelSelectorFragment>().Single()).Fragments[0].Select();
+            Ui.Get<BookControl>(e, "bookControl1").Book.Fragments.OfType<ChannelSelectorFragment>().Single().Fragments[0].Select();
         }
 
         [Fact]
@@ -274,7 +273,7 @@ namespace RALVOVIA.Tests.TimesDialogs
                         Ui.Get<CheckBox>(o, "chkUseProxy").Checked = true;
                         Ui.Get<A6TextBox>(o, "txtProxyServer").Text = "127.0.0.1";
                         Ui.Get<A6TextBox>(o, "txtPort").Text = "80x";
-                        // The wrong port keeps the dialog open with its message; the mended one saves.
+                        // The wrong port keeps the dialog open with its message; the corrected one saves.
                         ui.When(IsOptions, x => Ui.Click(x, "mnuOK_Click")).Answer(DialogResult.OK)
                           .When(IsOptions, x => { Ui.Get<A6TextBox>(x, "txtPort").Text = "3128"; Ui.Click(x, "mnuOK_Click"); });
                         Assert.Equal(DialogResult.OK, o.ShowDialog());
