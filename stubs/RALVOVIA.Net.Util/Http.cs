@@ -1,4 +1,4 @@
-// RALVOVIA.Net.Util.Http: the older engine's (002) Http helper, moved into this stand-in of the
+// RALVOVIA.Net.Util.Http: the older engine's (RALVOVIA.NewsAgent.NewsEngine) Http helper, moved into this stand-in of the
 // maker's network library; GetHttpWebRequest applies the proxy settings of ApplicationOptions and
 // leaves the request's default proxy (WebRequest.DefaultWebProxy, http_proxy under Mono) when
 // none is set.
