@@ -321,11 +321,12 @@ namespace RALVOVIA.Times.Books
 
             // Flags only ever go from true to false here, so a later bookmark or unread change is
             // not picked up while drawing.
+            News news = this.News;
             if (this.mDrawBookmarkIcon)
-                this.mDrawBookmarkIcon = this.News.Bookmarked > 0;
+                this.mDrawBookmarkIcon = news != null && news.Bookmarked > 0;
 
             if (this.mDrawNewIcon)
-                this.mDrawNewIcon = !this.News.Browsed && !this.mDrawBookmarkIcon;
+                this.mDrawNewIcon = news != null && !news.Browsed && !this.mDrawBookmarkIcon;
             
             if (this.mDrawBookmarkIcon)
             {
