@@ -21,11 +21,7 @@ namespace RALVOVIA.Times.Engine
 		public override string FileName{
 			get{
 				if( OnlineStatus == DownloadedState.Downloaded ){
-					string ext = Path.GetExtension( mUrl.Split( '?', '#' )[0] );
-					if( ext.Length == 0 )
-						ext = DefaultExtension;
-
-					return Options.EnclosuresLocation + Id.ToString() + ext;
+					return LocalFileName;
 				}else{
 					return mUrl;
 				}

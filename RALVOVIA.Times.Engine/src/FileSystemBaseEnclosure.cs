@@ -20,11 +20,7 @@ namespace RALVOVIA.Times.Engine
 				try{
 					mOnlineStatus = DownloadedState.Downloading;
 
-					string ext = Path.GetExtension( mUrl.Split( '?', '#' )[0] );
-					if( ext == string.Empty )
-						ext = DefaultExtension;
-
-					string localPath = Options.EnclosuresLocation + Id.ToString() + ext;
+					string localPath = LocalFileName;
 
 					NewsChannel channel = Database.GetRecord<NewsChannel>( mChannelId );
 
@@ -67,6 +63,21 @@ namespace RALVOVIA.Times.Engine
 		}
 		
 		public abstract string FileName{ get; }
+
+		/// <summary>
+		/// The file a download goes to: the record id (so two enclosures with the same url get
+		/// distinct files) and the extension of the url's path, without its query or fragment, or
+		/// DefaultExtension when the path has none.
+		/// </summary>
+		protected string LocalFileName{
+			get{
+				string ext = Path.GetExtension( mUrl.Split( '?', '#' )[0] );
+				if( ext == string.Empty )
+					ext = DefaultExtension;
+
+				return Options.EnclosuresLocation + Id.ToString() + ext;
+			}
+		}
 
 		public abstract string DefaultExtension{ get; }
 

@@ -67,16 +67,7 @@ namespace RALVOVIA.Times.Engine
                 // remote url.
                 if (OnlineStatus == DownloadedState.Downloaded)
                 {
-                    string ext = Path.GetExtension(mUrl.Split('?', '#')[0]);
-                    // A url with no extension, such as one ending in a query path, falls back to
-                    // DefaultExtension so the local file still gets one.
-                    if (ext.Length == 0)
-                    {
-                        ext = DefaultExtension;
-                    }
-                    // The local name is built from the record id, so two enclosures with the same
-                    // url still get distinct files.
-                    return Options.EnclosuresLocation + Id + ext;
+                    return LocalFileName;
                 }
                 else
                 {
