@@ -48,14 +48,9 @@ namespace RALVOVIA.Books
 
         public override void Dispose()
         {
-            // The layout thread is aborted and joined before the fragments it is filling (and the
-            // Graphics it measures with) are disposed: an abort waits out a native call under way.
-            Thread thread = mBuildThread;
-            if (thread != null)
-            {
-                thread.Abort();
-                thread.Join();
-            }
+            // The layout thread is aborted before the fragments it is filling are disposed.
+            if (Building)
+                mBuildThread.Abort();
             base.Dispose();
         }
 
