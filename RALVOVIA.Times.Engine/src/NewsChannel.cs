@@ -433,7 +433,7 @@ namespace RALVOVIA.Times.Engine
             get
             {
                 RecordList<News> allNews = Database.Records<News>(Engine.News.IDX_CHANNEL_ID, this.Id);
-                return allNews.Restrict(2, 0L).Count;
+                return allNews.Restrict(Engine.News.IDX_STATE, (long)NewsState.New).Count;
             }
         }
 
