@@ -138,20 +138,15 @@ namespace RALVOVIA.Times.Engine
 
 			XmlElement paramsElement = mDocument.CreateElement("params");
 
-			try
+			// An exception from any parameter propagates to the caller, so the call is not sent.
+			foreach(XmlRpcParam param in mParams) 
 			{
-				// An exception from any parameter propagates to the caller, so the call is not
-				// sent.
-				foreach(XmlRpcParam param in mParams) 
-				{
-					XmlElement paramElement = mDocument.CreateElement("param");
-					paramElement.AppendChild(param.GetValueElement(mDocument));
-					paramsElement.AppendChild(paramElement);
-				}
-
-				mDocument.DocumentElement.AppendChild(paramsElement);
+				XmlElement paramElement = mDocument.CreateElement("param");
+				paramElement.AppendChild(param.GetValueElement(mDocument));
+				paramsElement.AppendChild(paramElement);
 			}
-			catch{ throw; }
+
+			mDocument.DocumentElement.AppendChild(paramsElement);
 		}
 
 		private byte[] CreateRequestData()
