@@ -354,8 +354,8 @@ namespace RALVOVIA.Times
 			{
 				mChannel			= channel;
 				mSectionId			= channel.NewsSectionId;
-				mUrlNeedsValidation	= false;
 
+				// Set after the address, whose change handler asks for a new check.
 				edtUrl.Text			= mChannel.Url;
 				mUrlNeedsValidation	= false;
 				edtUrl.SelectionStart  = edtUrl.TextLength;
@@ -628,16 +628,7 @@ namespace RALVOVIA.Times
 
 			int refresh;
 
-			try
-			{
-				refresh = int.Parse( ttl );
-			}
-			catch
-			{
-				refresh = 0;
-			}
-
-			if( refresh < 1 )
+			if( !int.TryParse( ttl, out refresh ) || refresh < 1 )
 			{
 				ErrorMessage( Resources.RefreshIntervalInvalid );
 				edtTitle.Focus();
