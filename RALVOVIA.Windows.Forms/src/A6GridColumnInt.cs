@@ -35,15 +35,17 @@ namespace RALVOVIA.Windows.Forms
 			if (setDel != null) setDel(EditedObject, int.Parse(text));
 		}
 
-		/// <summary>Up and Down step by 1.</summary>
+		/// <summary>Up and Down step by 1; text that is no number (empty, a lone "-") stays as typed.</summary>
 		protected override void ReactToKeyUp(A6TextBox textBox)
 		{
-			textBox.Text = (int.Parse(textBox.Text) + 1).ToString();
+			int val;
+			if (int.TryParse(textBox.Text, out val)) textBox.Text = (val + 1).ToString();
 		}
 
 		protected override void ReactToKeyDown(A6TextBox textBox)
 		{
-			textBox.Text = (int.Parse(textBox.Text) - 1).ToString();
+			int val;
+			if (int.TryParse(textBox.Text, out val)) textBox.Text = (val - 1).ToString();
 		}
 
 		protected override bool AcceptsCharacter(char c, A6TextBox textBox)

@@ -61,8 +61,9 @@ namespace RALVOVIA.Windows.Forms {
         }
 
         private void DoArithmeticAction(A6TextBox textBox, ArithmeticActionDelegate del) {
-            // Empty text or a lone "-" throws FormatException.
-            double val = double.Parse(textBox.Text);
+            // Empty text or a lone "-" is no number: the key leaves it as typed.
+            double val;
+            if (!double.TryParse(textBox.Text, out val)) return;
             textBox.Text = del(val).ToString("0.00");
         }
 

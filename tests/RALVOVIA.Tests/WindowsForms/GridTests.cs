@@ -117,6 +117,10 @@ namespace RALVOVIA.Tests.WindowsForms
         {
             Type(2, 1, "1x2.5y0\r");
             Assert.Equal(12.50, rows[2].Price);
+            // A lone minus is no number: an arrow key leaves it, and leaving the cell keeps the price.
+            Type(3, 1, "-", Keys.Up);
+            grid.Press(Cell(4, 0));
+            Assert.Equal(37.0, rows[3].Price);
         }
 
         [Fact]
@@ -134,6 +138,9 @@ namespace RALVOVIA.Tests.WindowsForms
             Type(4, 3, "7", Keys.Up);
             grid.Press(Cell(5, 0));
             Assert.Equal(8, rows[4].Qty);
+            Type(6, 3, "-", Keys.Down);
+            grid.Press(Cell(5, 0));
+            Assert.Equal(6, rows[6].Qty);
         }
     }
 }
