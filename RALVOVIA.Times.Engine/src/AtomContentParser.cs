@@ -199,8 +199,15 @@ namespace RALVOVIA.Times.Engine
                                 case "html":
                                 case "xhtml":
                                     // ReadInnerXml keeps the markup of html and xhtml bodies,
-                                    // whereas ReadString would drop child elements.
-                                    news.Description = ParserUtil.DecodeCharSet(reader.ReadInnerXml());
+                                    // whereas ReadString would drop child elements. It is read from
+                                    // a subtree, whose closing leaves the reader on </content>, as
+                                    // ReadString does, so the loop's next Read does not skip the
+                                    // node after it (</entry> or the next element).
+                                    using (XmlReader content = reader.ReadSubtree())
+                                    {
+                                        content.MoveToContent();
+                                        news.Description = ParserUtil.DecodeCharSet(content.ReadInnerXml());
+                                    }
                                     VerifyIfNewsHasImages(news.Description, tempListEnclosures);
                                     continue;
                                 case "image/png":

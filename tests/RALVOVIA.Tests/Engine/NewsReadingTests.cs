@@ -35,7 +35,7 @@ namespace RALVOVIA.Tests.Engine
                     return RssFeed("First", "Second");
                 case "atom":
                     return @"<?xml version=""1.0"" encoding=""utf-8""?><feed xmlns=""http://www.w3.org/2005/Atom""><title>Atom Channel</title><updated>2003-12-13T18:30:02Z</updated>
-<entry><title>First</title><link href=""http://127.0.0.1/1""/><id>urn:1</id><updated>2003-06-10T06:00:00+02:00</updated><summary>one</summary></entry>
+<entry><title>First</title><link href=""http://127.0.0.1/1""/><id>urn:1</id><updated>2003-06-10T06:00:00+02:00</updated><content type=""html"">&lt;b&gt;one&lt;/b&gt;</content></entry>
 <entry><title>Second</title><link href=""http://127.0.0.1/2""/><id>urn:2</id><updated>2003-06-10T04:00:00Z</updated><summary>two</summary></entry></feed>";
                 default:
                     return @"<?xml version=""1.0""?><rdf:RDF xmlns:rdf=""http://www.w3.org/1999/02/22-rdf-syntax-ns#"" xmlns=""http://purl.org/rss/1.0/"">
