@@ -57,8 +57,8 @@ namespace RALVOVIA.Times.Engine
                     else
                         charCode = Convert.ToInt32(charCodeStr);
                     // Printable ASCII is emitted as is, except 60 '<' and 62 '>'. Those two, and
-                    // every other code, go through the lookup table, which returns an empty string
-                    // for codes it does not list, so the reference is dropped.
+                    // every other code, go through the lookup table, which drops the reference for
+                    // codes up to 159 that it does not list.
                     if (charCode >= 32 && charCode <= 126 && charCode != 60 && charCode != 62)
                         conv = new string((char) charCode, 1);
                     else
@@ -166,8 +166,9 @@ namespace RALVOVIA.Times.Engine
         }
 
         /// <summary>
-        /// Maps a numeric character reference to a string. Codes not listed return an empty string,
-        /// so the caller drops the reference.
+        /// Maps a numeric character reference to a string. Codes not listed are their own character
+        /// above 159 (past the windows-1252 range); below, an empty string, so the caller drops the
+        /// reference.
         /// </summary>
         private static string GetCharacterFromNumber(int no)
         {
@@ -280,8 +281,7 @@ namespace RALVOVIA.Times.Engine
                 case 8240: return "‰";
                 case 8364: return "€";
                 case 8482: return "™";
-                // Any code not listed decodes to nothing.
-                default: return String.Empty;
+                default: return no > 159 ? Char.ConvertFromUtf32(no) : String.Empty;
             }
         }
     }

@@ -144,6 +144,13 @@ namespace RALVOVIA.Tests.Engine
         }
 
         [Fact]
+        public void NumericReferencesOutsideTheTableKeepTheirCharacter()
+        {
+            // As escaped HTML in a feed, that reaches the decoder: an en dash and Cyrillic letters.
+            Assert.Equal("1990\u20132000 \u0416\u0443\u043a", ParserUtil.DecodeCharSet("1990&#8211;2000 &#1046;&#x443;&#1082;"));
+        }
+
+        [Fact]
         public void ChannelMovedToAnotherSection()
         {
             using (new EngineSession())
