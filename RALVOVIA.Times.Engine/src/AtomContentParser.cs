@@ -31,35 +31,29 @@ namespace RALVOVIA.Times.Engine
 
         /// <summary>
         /// Reads the whole document, passing a feed element to ParseDocument and handing any other
-        /// start node to ParseEntry as if it were an entry. Any exception ends the read silently,
-        /// so items parsed before the failure stay processed and the rest are dropped.
+        /// start node to ParseEntry as if it were an entry. Any exception ends the read and goes to
+        /// the caller: items parsed before the failure stay processed and the rest are dropped.
         /// </summary>
         protected override void RefreshContent(XmlReader reader)
         {
-            try
+            while (reader.Read())
             {
-                while (reader.Read())
-                {
-                    if (reader.NodeType == XmlNodeType.EndElement ||
-                        reader.NodeType == XmlNodeType.Comment ||
-                        reader.NodeType == XmlNodeType.XmlDeclaration)
-                        continue;
+                if (reader.NodeType == XmlNodeType.EndElement ||
+                    reader.NodeType == XmlNodeType.Comment ||
+                    reader.NodeType == XmlNodeType.XmlDeclaration)
+                    continue;
 
-                    // Element names are compared lower-cased throughout the parser, so "Feed" and
-                    // "FEED" match as well.
-                    if (reader.Name.ToLower() == "feed")
-                    {
-                        ParseDocument(reader);
-                        continue;
-                    }
-                    else
-                    {
-                        ParseEntry(reader);
-                    }
+                // Element names are compared lower-cased throughout the parser, so "Feed" and
+                // "FEED" match as well.
+                if (reader.Name.ToLower() == "feed")
+                {
+                    ParseDocument(reader);
+                    continue;
                 }
-            }
-            catch (Exception)
-            { 
+                else
+                {
+                    ParseEntry(reader);
+                }
             }
         }
 

@@ -21,36 +21,30 @@ namespace RALVOVIA.Times.Engine
 		#region public
 		protected override void RefreshContent(XmlReader reader)
 		{
-			try
-			{
-				// Process channel attributes
-				if(mChannel.Ttl==NewsSession.UndefinedTtl)
-					mChannel.Ttl = NewsSession.DefaultTtl;
+			// Process channel attributes
+			if(mChannel.Ttl==NewsSession.UndefinedTtl)
+				mChannel.Ttl = NewsSession.DefaultTtl;
 
-				while(reader.Read())
+			while(reader.Read())
+			{
+				if(reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.Comment && reader.NodeType != XmlNodeType.XmlDeclaration)
 				{
-					if(reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.Comment && reader.NodeType != XmlNodeType.XmlDeclaration)
+					if(reader.Name.ToLower() == "channel")
 					{
-						if(reader.Name.ToLower() == "channel")
+						ProcessChannelElement(reader);
+					}
+					else if(reader.Name.ToLower() == "item")
+					{
+						// A broken item is skipped so the rest of the feed still loads.
+						try
 						{
-							ProcessChannelElement(reader);
+							ProcessItemElement(reader);
 						}
-						else if(reader.Name.ToLower() == "item")
+						catch
 						{
-							// A broken item is skipped so the rest of the feed still loads.
-							try
-							{
-								ProcessItemElement(reader);
-							}
-							catch
-							{
-							}
 						}
 					}
 				}
-			}
-			catch(Exception)
-			{
 			}
 		}
 		#endregion

@@ -20,24 +20,19 @@ namespace RALVOVIA.Times.Engine
 
         /// <summary>
         /// Skips closing tags, comments and the XML declaration, then hands the rest of the stream
-        /// to the channel scan. Any exception, including the wrapped one thrown by that scan, is
-        /// swallowed here.
+        /// to the channel scan. Any exception, including the wrapped one thrown by that scan, goes
+        /// to the caller, so a broken feed is no finished refresh.
         /// </summary>
         protected override void RefreshContent(XmlReader reader)
         {
-            try
+            while (reader.Read())
             {
-                while (reader.Read())
+                if (reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.Comment
+                    && reader.NodeType != XmlNodeType.XmlDeclaration)
                 {
-                    if (reader.NodeType != XmlNodeType.EndElement && reader.NodeType != XmlNodeType.Comment
-                        && reader.NodeType != XmlNodeType.XmlDeclaration)
-                    {
-                        this.ProcessChannelElement(reader);
-                    }
+                    this.ProcessChannelElement(reader);
                 }
             }
-            catch (Exception)
-            { }
         }
 
         /// <summary>

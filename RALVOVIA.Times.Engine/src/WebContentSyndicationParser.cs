@@ -30,35 +30,37 @@ namespace RALVOVIA.Times.Engine
 		}
 
 		/// <summary>
-		/// Called to start the refreshing process. This call can run in a thread other than the main thread
+		/// Called to start the refreshing process. This call can run in a thread other than the main thread.
+		/// A failure goes to the caller, which then does not stamp the channel as refreshed.
 		/// </summary>
 		internal void Refresh( XmlReader reader ){
 			mTotalBytesToDownloadFiles = 0;
 			mTotalBytesToDownloadImages = 0;
 
 			try{
-				try{
-					mNewsGuid = new Dictionary<string, News>();
-					RecordList<News> newsList = mChannel.Database.Records<News>( News.IDX_CHANNEL_ID, mChannel.Id );
-					foreach( News news in newsList ){
-						mNewsGuid[ news.Guid ] = news;
-					}
-	
-	
-					RefreshContent( reader );
-					ProcessEnclosures();
+				mNewsGuid = new Dictionary<string, News>();
+				RecordList<News> newsList = mChannel.Database.Records<News>( News.IDX_CHANNEL_ID, mChannel.Id );
+				foreach( News news in newsList ){
+					mNewsGuid[ news.Guid ] = news;
+				}
 
-					NewsSession.ThreadPoolRefresh.Signal( mChannel.Id, mChannel.NewsSectionId );
-					mChannel.Signaled = true;
 
-					// If there are any news that where NOT updated,
-					// we should remove them because we assume they are no longer applicable to this channel.
-					if( mNewsGuid.Count > 0 ){
-						foreach( KeyValuePair<string, News> item in mNewsGuid ){
-							item.Value.Delete();
-						}
+				RefreshContent( reader );
+				// A feed cut short leaves the reader in error, also where a parser skipped the item it
+				// broke in; the news it did not reach are then not deleted below.
+				if( reader.ReadState == ReadState.Error )
+					throw new XmlException( "The feed ends before its document does." );
+				ProcessEnclosures();
+
+				NewsSession.ThreadPoolRefresh.Signal( mChannel.Id, mChannel.NewsSectionId );
+				mChannel.Signaled = true;
+
+				// If there are any news that where NOT updated,
+				// we should remove them because we assume they are no longer applicable to this channel.
+				if( mNewsGuid.Count > 0 ){
+					foreach( KeyValuePair<string, News> item in mNewsGuid ){
+						item.Value.Delete();
 					}
-				}catch( Exception ){
 				}
 			}finally{
 				GC.Collect();

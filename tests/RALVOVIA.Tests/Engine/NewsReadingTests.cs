@@ -124,6 +124,29 @@ namespace RALVOVIA.Tests.Engine
             }
         }
 
+        [Theory]
+        [InlineData("rss")]
+        [InlineData("atom")]
+        [InlineData("rdf")]
+        public void FeedCutShortKeepsTheNewsAndIsNotStampedRefreshed(string format)
+        {
+            using (new EngineSession())
+            using (var server = new FeedServer())
+            {
+                NewsChannel channel = AddChannel(server, "feed." + format, Feed(format));
+                string feed = Feed(format);
+                DateTime refreshed = channel.LastUpdated;
+                // Cut in the channel's own elements, then inside the second item.
+                foreach (string end in new[] { format == "atom" ? "<entry" : "<item", "Second" })
+                {
+                    server.Put("feed." + format, feed.Substring(0, feed.IndexOf(end)));
+                    new WebContentPreParser().Refresh(channel);
+                    Assert.Equal(new[] { "First", "Second" }, NewsOf(channel).Select(n => n.Title).OrderBy(t => t));
+                    Assert.False(NewsSession.Database.GetRecord<NewsChannel>(channel.Id).LastUpdated > refreshed);
+                }
+            }
+        }
+
         [Fact]
         public void KnownAndRepeatedRssItemsLeaveTheRefreshWhole()
         {
