@@ -552,9 +552,10 @@ namespace RALVOVIA.Times
 			{
 				Cursor.Current = Cursors.WaitCursor;
 
-				// The source is parsed only when none exists yet. Login details are sent only when
-				// authentication is checked.
-				if( mChannel == null )
+				// A new source is parsed at each check, so a changed address is read again; a stored
+				// one is parsed again by its Update. Login details are sent only when authentication
+				// is checked.
+				if( mChannel == null || mChannel.IsNew )
 				{
 					if( this.chkUsesAuthentication.Checked )
 					{

@@ -108,22 +108,29 @@ namespace RALVOVIA.Tests.TimesDialogs
                     Ui.Click(e, "mniMoveSource_Click");
                     e.DialogResult = DialogResult.OK;
                 })
-                  .On<EditChannelDialog>(c => { Ui.Get<A6TextBox>(c, "edtUrl").Text = server.BaseUrl + "missing.rss"; Ui.Click(c, "mnuValidateOK_Click"); })
+                  .On<EditChannelDialog>(c =>
+                  {
+                      // The close that Validate starts, with an interval that is no number: the address passes,
+                      // the interval is refused, the dialog stays.
+                      Ui.Get<A6TextBox>(c, "edtUrl").Text = server.BaseUrl + "feed.rss";
+                      Ui.Get<A6TextBox>(c, "edtRefresh").Text = "soon";
+                      var closing = new CancelEventArgs();
+                      typeof(Form).GetMethod("OnClosing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { closing });
+                      Assert.True(closing.Cancel);
+                      // The address changed after that check is read again: one that answers nothing is refused.
+                      Ui.Get<A6TextBox>(c, "edtUrl").Text = server.BaseUrl + "missing.rss";
+                      Ui.Get<A6TextBox>(c, "edtRefresh").Text = "30";
+                      Ui.Click(c, "mnuValidateOK_Click");
+                  })
+                  .Answer(DialogResult.OK)
                   .Answer(DialogResult.OK)
                   .On<EditChannelDialog>(c => Ui.Click(c, "mnuCancel_Click"))
                   .On<EditChannelDialog>(c => { Ui.Get<A6TextBox>(c, "edtUrl").Text = server.BaseUrl + "feed.rss"; Ui.Click(c, "mnuValidateOK_Click"); })
                   .On<EditChannelDialog>(c =>
                   {
-                      // The close that OK starts, with an interval that is no number: refused, the dialog stays.
-                      Ui.Get<A6TextBox>(c, "edtRefresh").Text = "soon";
-                      var closing = new CancelEventArgs();
-                      typeof(Form).GetMethod("OnClosing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { closing });
-                      Assert.True(closing.Cancel);
-                      Ui.Get<A6TextBox>(c, "edtRefresh").Text = "30";
                       Ui.Get<A6TextBox>(c, "edtTitle").Text = "Renamed feed";
                       Ui.Click(c, "mnuValidateOK_Click");
                   })
-                  .Answer(DialogResult.OK)
                   .On<MoveNewsSourceDialog>(m =>
                   {
                       ComboBox sections = Ui.Get<ComboBox>(m, "cboSections");
@@ -134,8 +141,8 @@ namespace RALVOVIA.Tests.TimesDialogs
                 new EditSectionDialog().Edit(null, section);
 
                 Assert.Equal(0, ui.Pending);
-                // The URL that answers nothing and an interval that is no number were refused with the code's messages.
-                Assert.Equal(new[] { Ui.Text("SourceNoAccess"), Ui.Text("RefreshIntervalInvalid") }, ui.Messages);
+                // An interval that is no number and the URL that answers nothing were refused with the code's messages.
+                Assert.Equal(new[] { Ui.Text("RefreshIntervalInvalid"), Ui.Text("SourceNoAccess") }, ui.Messages);
                 NewsChannel channel = NewsSession.Database.Records<NewsChannel>().Single(c => c.Url == server.BaseUrl + "feed.rss");
                 Assert.Equal("Renamed feed", channel.Title);
                 Assert.Equal(other.Id, channel.NewsSectionId);
