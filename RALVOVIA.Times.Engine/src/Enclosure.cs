@@ -114,15 +114,15 @@ namespace RALVOVIA.Times.Engine
 							File.Delete( localFile );
 					}catch{ ;}
 				}
-			}catch{ ;}
-			finally{
+			}finally{
 				try{
 					if( stream != null )
 						stream.Close();
 					if( response != null )
 						response.Close();
 				}catch{ ;}
-				// A download that failed or was aborted leaves no partial file behind.
+				// A download that failed or was aborted leaves no partial file behind; the failure
+				// goes on to the caller, which marks the enclosure not downloaded.
 				if( !completed && localFile != null ){
 					mDownloadedBytes = 0;
 					try{
