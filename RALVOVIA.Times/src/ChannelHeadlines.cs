@@ -14,9 +14,10 @@ namespace RALVOVIA.Times
 
 		/// <summary>
 		/// Draws the channel title between two 4-unit gaps scaled for the display DPI, then either
-		/// one headline per news item or a single no-news note when the channel has none.
+		/// one headline per news item or a single no-news note when the channel has none. The book
+		/// opens at the page of the headline of focusNewsId.
 		/// </summary>
-		public ChannelHeadlines (MultiFragment container, NewsChannel channel) : base (container)
+		public ChannelHeadlines (MultiFragment container, NewsChannel channel, int focusNewsId) : base (container)
 		{
 			mChannelId = channel.Id;
 			Book book = Book;
@@ -32,7 +33,8 @@ namespace RALVOVIA.Times
 			{
 				foreach (News news in newsList)
 				{
-					new NewsHeadline (this, news);
+					NewsHeadline newsHeadline = new NewsHeadline (this, news);
+					if (news.Id == focusNewsId) book.PageNumber = newsHeadline.PageNumber;
 					book.Region.AddVerticalSpace (Utils.AdjustToDpi (book.GraphicsForMeasurements, 4));
 				}
 			}

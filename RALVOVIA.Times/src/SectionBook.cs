@@ -125,7 +125,7 @@ namespace RALVOVIA.Times
 				try
 				{
 					Region.AddVerticalSpace(Utils.AdjustToDpi(GraphicsForMeasurements, 3));
-					new ChannelHeadlines(this, channel);
+					new ChannelHeadlines(this, channel, mSearchedHeadlineNewsId);
 				}
 				catch (Exception)
 				{
