@@ -133,8 +133,8 @@ namespace RALVOVIA.Tests.Engine
             using (new EngineSession())
             using (var server = new FeedServer())
             {
-                NewsChannel channel = AddChannel(server, "feed." + format, Feed(format));
                 string feed = Feed(format);
+                NewsChannel channel = AddChannel(server, "feed." + format, feed);
                 DateTime refreshed = channel.LastUpdated;
                 // Cut in the channel's own elements, then inside the second item.
                 foreach (string end in new[] { format == "atom" ? "<entry" : "<item", "Second" })
